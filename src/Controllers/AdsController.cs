@@ -51,7 +51,7 @@ namespace MireTec.Controllers
             {
                 ie_pro = ie_pro.Take(pageLong).ToList();
             }
-            pagemodel.products = ie_pro;
+            pagemodel.products = ie_pro.ToList();
             pagemodel.pageIndex = page;
             return View(pagemodel);
         }

@@ -1,5 +1,4 @@
 using MireTec.DAL;
-using MireTec.Infrastructures;
 using MireTec.Models;
 using System.Collections.Generic;
 using System.Linq;

@@ -226,7 +226,7 @@ namespace MireTec.Areas.Admin.Controllers
         [HttpGet]
         public ActionResult Info()
         {
-            var user = (Models.UserModel)Session["User"];
+            var user = (UserModel)Session["User"];
             int roleId = int.Parse(user.RoleId.ToString());
             ViewBag.RoleName = unitOfWork.RoleRepository.GetRoleByID(roleId).Name;
             User u = unitOfWork.UserRepository.GetUserByID(user.Id);
@@ -240,7 +240,7 @@ namespace MireTec.Areas.Admin.Controllers
         {
             try
             {
-                var sessionUser = (Models.UserModel)Session["User"];
+                var sessionUser = (UserModel)Session["User"];
                 int userId = sessionUser.Id;
                 var user = unitOfWork.UserRepository.GetUserByID(userId);
                 if (user == null)
@@ -286,7 +286,7 @@ namespace MireTec.Areas.Admin.Controllers
         private bool UserChangePass(string oldPass, string newPass)
         {
             string encodeOldPass = Common.Command.EncryptString(oldPass);
-            var u = (Models.UserModel)Session["User"];
+            var u = (UserModel)Session["User"];
             var user = unitOfWork.UserRepository.GetUserByUsername(u.Username);
             if (user.Password == encodeOldPass)
             {
@@ -323,7 +323,7 @@ namespace MireTec.Areas.Admin.Controllers
         public JsonResult Delete(int id)
         {
             AlertModel item = new AlertModel();
-            var user = (Models.UserModel)Session["User"];
+            var user = (UserModel)Session["User"];
             if (id == user.Id)
             {
                 item.result = false;

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace MireTec.DAL
+{
+    public partial class ProductType
+    {
+        public ProductType()
+        {
+            Products = new HashSet<Product>();
+        }
+
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public bool? Active { get; set; }
+        public DateTime? DateCreate { get; set; }
+        public DateTime? DateUpdate { get; set; }
+
+        public virtual ICollection<Product> Products { get; set; }
+    }
+}

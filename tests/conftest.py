@@ -1,0 +1,86 @@
+"""Test harness: starts the site the README's way (scripts/start.sh) on a copy of src/ with a
+fresh database, and drives it over HTTP."""
+import os
+import re
+import shutil
+import sqlite3
+import subprocess
+import tempfile
+
+import pytest
+import requests
+
+ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
+PORT, FCGI_PORT, SMTP_PORT = 18080, 19095, 12525
+
+
+class Site:
+    def __init__(self, base, webroot, rundir):
+        self.base = base
+        self.webroot = webroot
+        self.rundir = rundir
+        self.db = os.path.join(webroot, "App_Data", "MireTec.db")
+
+    def url(self, path):
+        return self.base + path
+
+    def sql(self, query, params=()):
+        """Runs one statement on the site's database; returns the rows, or the new row id."""
+        with sqlite3.connect(self.db) as con:
+            cur = con.execute(query, params)
+            return cur.fetchall() if cur.description else cur.lastrowid
+
+    def mail(self):
+        with open(os.path.join(self.rundir, "mail.log"), encoding="utf-8", errors="replace") as f:
+            return f.read()
+
+    def session(self):
+        """A browser-like session; pages are UTF-8 (their meta tag says so, the header does not)."""
+        s = requests.Session()
+        s.hooks["response"].append(lambda r, *args, **kwargs: setattr(r, "encoding", "utf-8"))
+        return s
+
+    def get(self, path, **kwargs):
+        return self.session().get(self.url(path), **kwargs)
+
+    def post(self, path, **kwargs):
+        return self.session().post(self.url(path), **kwargs)
+
+    def login(self, username="admin", password="admin123"):
+        s = self.session()
+        r = s.post(self.url("/tenmien/quan-tri"), data={"Username": username, "Password": password})
+        r.raise_for_status()
+        return s
+
+
+@pytest.fixture(scope="session")
+def site():
+    tmp = tempfile.mkdtemp(prefix="miretec-test-")
+    webroot = os.path.join(tmp, "www")
+    rundir = os.path.join(tmp, "run")
+    shutil.copytree(os.path.join(ROOT, "src"), webroot, ignore=shutil.ignore_patterns("obj", "*.db", "Images", "Files"))
+    db = os.path.join(webroot, "App_Data", "MireTec.db")
+    with open(os.path.join(webroot, "App_Data", "MireTec.sql"), encoding="utf-8") as f:
+        script = f.read()
+    with sqlite3.connect(db) as con:
+        con.executescript(script)
+        con.execute("UPDATE Config SET Value = ? WHERE Id = 'Port'", (str(SMTP_PORT),))
+    env = dict(os.environ, MIRETEC_WEBROOT=webroot, MIRETEC_RUNDIR=rundir,
+               MIRETEC_PORT=str(PORT), MIRETEC_FCGI_PORT=str(FCGI_PORT))
+    subprocess.run([os.path.join(ROOT, "scripts", "start.sh")], env=env, check=True)
+    try:
+        yield Site("http://127.0.0.1:%d" % PORT, webroot, rundir)
+    finally:
+        subprocess.run([os.path.join(ROOT, "scripts", "stop.sh")], env=env)
+        shutil.rmtree(tmp, ignore_errors=True)
+
+
+@pytest.fixture(scope="session")
+def admin(site):
+    return site.login()
+
+
+def text(html):
+    """The page's text without tags, entities decoded, for assertions on what a reader sees."""
+    import html as h
+    return h.unescape(re.sub(r"<[^>]+>", " ", html))
