@@ -14,4 +14,4 @@ npm install --no-audit --no-fund --loglevel=error
 cp node_modules/jquery/dist/jquery.min.js src/Scripts/Core/jquery.js
 cp node_modules/datatables.net/js/jquery.dataTables.min.js src/Areas/Admin/Scripts/themes/js/jquery.dataTables.js
 
-dotnet build src/MireTec.csproj -nologo -v quiet
+flock /tmp/miretec-build.lock dotnet build src/MireTec.csproj -nologo -v quiet

@@ -159,6 +159,13 @@ namespace MireTec
                 defaults: new { controller = "Interface", action = "InterfaceDetails", id = UrlParameter.Optional },
                 namespaces: new[] { "MireTec.Controllers" }
                 );
+            // Stays above the "article" route, which takes every other single-segment URL.
+            routes.MapRoute(
+                name: "adddomain",
+                url: "them-bai-dang" + sufix,
+                defaults: new { controller = "Domain", action = "CustomerAddDomain", id = UrlParameter.Optional },
+                namespaces: new[] { "MireTec.Controllers" }
+                );
             // Any single-segment URL reaches Tip/Index. Routes added below this one never see a
             // one-segment path, which is why the default route cannot serve a bare controller
             // name.
@@ -177,22 +184,14 @@ namespace MireTec
               namespaces: new[] { "MireTec.Controllers" }
               );
 
-            // This single-segment URL is already taken by the "article" route above, so this route
-            // never matches.
-            routes.MapRoute(
-                name: "adddomain",
-                url: "them-bai-dang" + sufix,
-                defaults: new { controller = "Customer", action = "CustomerAddDomain", id = UrlParameter.Optional },
-                namespaces: new[] { "MireTec.Controllers" }
-                );
             #region CheckDomain
-            // Any three-segment URL matches here, which shadows the default route for
-            // controller/action/id paths. With pageIndex left out, it also takes some two-segment
-            // paths that the routes above have not claimed.
+            // Only paths whose {type} segment is a number match here, so controller/action/id paths
+            // go on to the default route.
             routes.MapRoute(
                 name: "Domainwarehouse1",
                 url: "{name}/{type}/{pageIndex}" + sufix,
                 defaults: new { controller = "CheckDomain", action = "DomainWarehouse", pageIndex = UrlParameter.Optional },
+                constraints: new { type = @"\d+" },
                 namespaces: new[] { "MireTec.Controllers" }
                 );
 

@@ -1,5 +1,6 @@
 """Test harness: starts the site the README's way (scripts/start.sh) on a copy of src/ with a
 fresh database, and drives it over HTTP."""
+import fcntl
 import os
 import re
 import shutil
@@ -11,7 +12,9 @@ import pytest
 import requests
 
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
-PORT, FCGI_PORT, SMTP_PORT = 18080, 19095, 12525
+# MIRETEC_TEST_PORT moves the test site (and the ports after it) so that two runs can coexist.
+PORT = int(os.environ.get("MIRETEC_TEST_PORT", "18080"))
+FCGI_PORT, SMTP_PORT = PORT + 1, PORT + 2
 
 
 class Site:
@@ -58,7 +61,9 @@ def site():
     tmp = tempfile.mkdtemp(prefix="miretec-test-")
     webroot = os.path.join(tmp, "www")
     rundir = os.path.join(tmp, "run")
-    shutil.copytree(os.path.join(ROOT, "src"), webroot, ignore=shutil.ignore_patterns("obj", "*.db", "Images", "Files"))
+    with open("/tmp/miretec-build.lock", "w") as lock:
+        fcntl.flock(lock, fcntl.LOCK_EX)  # not while a build writes src/bin
+        shutil.copytree(os.path.join(ROOT, "src"), webroot, ignore=shutil.ignore_patterns("obj", "*.db", "Images", "Files"))
     db = os.path.join(webroot, "App_Data", "MireTec.db")
     with open(os.path.join(webroot, "App_Data", "MireTec.sql"), encoding="utf-8") as f:
         script = f.read()
