@@ -1,12 +1,16 @@
 """Test harness: starts the site the README's way (scripts/start.sh) on a copy of src/ with a
 fresh database, and drives it over HTTP."""
+import email
 import fcntl
 import os
 import re
 import shutil
 import sqlite3
 import subprocess
+import struct
 import tempfile
+import uuid
+import zlib
 
 import pytest
 import requests
@@ -71,7 +75,7 @@ def site():
         con.executescript(script)
         con.execute("UPDATE Config SET Value = ? WHERE Id = 'Port'", (str(SMTP_PORT),))
     env = dict(os.environ, MIRETEC_WEBROOT=webroot, MIRETEC_RUNDIR=rundir,
-               MIRETEC_PORT=str(PORT), MIRETEC_FCGI_PORT=str(FCGI_PORT))
+               MIRETEC_PORT=str(PORT), MIRETEC_FCGI_PORT=str(FCGI_PORT), MIRETEC_PROXY_PORT=str(PORT + 3))
     subprocess.run([os.path.join(ROOT, "scripts", "start.sh")], env=env, check=True)
     try:
         yield Site("http://127.0.0.1:%d" % PORT, webroot, rundir)
@@ -89,3 +93,35 @@ def text(html):
     """The page's text without tags, entities decoded, for assertions on what a reader sees."""
     import html as h
     return h.unescape(re.sub(r"<[^>]+>", " ", html))
+
+
+def words(html):
+    """The visible text with its runs of blanks made single spaces."""
+    return " ".join(text(html).split())
+
+
+def uid():
+    return uuid.uuid4().hex[:10]
+
+
+def token(session, site, path):
+    """The anti-forgery token of the form on the page, for a post in the same session."""
+    r = session.get(site.url(path))
+    assert r.status_code == 200, path
+    return re.search(r'name="__RequestVerificationToken" type="hidden" value="([^"]+)"', r.text).group(1)
+
+
+def png(width=2, height=2):
+    """A minimal RGB PNG of the given size."""
+    def chunk(kind, data):
+        return struct.pack(">I", len(data)) + kind + data + struct.pack(">I", zlib.crc32(kind + data) & 0xFFFFFFFF)
+    rows = b"".join(b"\x00" + b"\x10\x80\xf0" * width for _ in range(height))
+    return (b"\x89PNG\r\n\x1a\n" + chunk(b"IHDR", struct.pack(">IIBBBBB", width, height, 8, 2, 0, 0, 0))
+            + chunk(b"IDAT", zlib.compress(rows)) + chunk(b"IEND", b""))
+
+
+def mails(site):
+    """The mails the site sent, as (recipient, decoded body)."""
+    found = re.findall(r"-+ MESSAGE FOLLOWS -+\n(.*?)\n-+ END MESSAGE -+", site.mail(), re.S)
+    messages = [email.message_from_string(m) for m in found]
+    return [(m["To"], m.get_payload(decode=True).decode("utf-8")) for m in messages]
