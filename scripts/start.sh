@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts the site on 127.0.0.1 with its stand-ins, in the background: the SMTP server that the
-# site's mail goes to, fastcgi-mono-server4 and nginx. Creates the database from
-# src/App_Data/MireTec.sql when it is missing. scripts/stop.sh stops them.
+# site's mail goes to, the proxy that stands in for the outside lookup hosts, fastcgi-mono-server4
+# and nginx. Creates the database from src/App_Data/MireTec.sql when it is missing.
+# scripts/stop.sh stops them.
 # MIRETEC_WEBROOT, MIRETEC_RUNDIR and the MIRETEC_*PORT variables let the tests run a copy.
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
@@ -9,6 +10,7 @@ WEBROOT=${MIRETEC_WEBROOT:-$root/src}
 RUNDIR=${MIRETEC_RUNDIR:-$root/.run}
 PORT=${MIRETEC_PORT:-8080}
 FCGI_PORT=${MIRETEC_FCGI_PORT:-9095}
+PROXY_PORT=${MIRETEC_PROXY_PORT:-3128}
 
 "$root/scripts/stop.sh"
 mkdir -p "$RUNDIR/tmp"
@@ -22,6 +24,12 @@ smtp_port=$(sqlite3 "$db" "SELECT Value FROM Config WHERE Id = 'Port'")
 /usr/bin/python3 -u -m aiosmtpd -n -l "127.0.0.1:$smtp_port" > "$RUNDIR/mail.log" 2>&1 &
 echo $! > "$RUNDIR/smtp.pid"
 
+# The domain check and page-rank lookups reach their outside hosts through the stand-in proxy
+# (stubs/lookup-proxy); the site's calls to itself go direct.
+/usr/bin/python3 -u "$root/stubs/lookup-proxy/proxy.py" "$PROXY_PORT" > "$RUNDIR/proxy.log" 2>&1 &
+echo $! > "$RUNDIR/proxy.pid"
+
+http_proxy="http://127.0.0.1:$PROXY_PORT" no_proxy="127.0.0.1,localhost" \
 TMPDIR="$RUNDIR/tmp" MONO_IOMAP=all \
     fastcgi-mono-server4 /applications=/:"$WEBROOT" /socket=tcp:127.0.0.1:"$FCGI_PORT" \
     > "$RUNDIR/fastcgi.log" 2>&1 &

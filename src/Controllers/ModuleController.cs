@@ -161,7 +161,7 @@ namespace MireTec.Controllers
         public ActionResult PageRankAlexe(string domain)
         {           
             var alexaRank = GetAlexaRank(domain);
-            return View(alexaRank.ToString());
+            return View((object)alexaRank.ToString());
 
         }
 
@@ -207,6 +207,7 @@ namespace MireTec.Controllers
                 HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create(url);
                 StreamReader stream = new StreamReader(req.GetResponse().GetResponseStream());
                 string response = stream.ReadToEnd();
+                stream.Close();
 
                 var responseArray = response.Split(':');
                 if (responseArray.Length == 3)

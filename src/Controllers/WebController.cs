@@ -181,6 +181,7 @@ namespace MireTec.Controllers
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
                 StreamReader sr = new StreamReader(req.GetResponse().GetResponseStream());
                 string response = sr.ReadToEnd();
+                sr.Close();
                 string[] rulez = response.Split(':');
                 if (rulez.Length == 3)
                     rank = int.Parse(rulez[2]);
