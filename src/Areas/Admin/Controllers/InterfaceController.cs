@@ -28,21 +28,21 @@ namespace MireTec.Areas.Admin.Controllers
         {
             try
             {
-                IEnumerable<MireTec.DAL.Product> ListProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1);
+                IEnumerable<MireTec.DAL.Product> ListProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 2);
 
                 if (feetype == "toptype")
                 {
-                    ListProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && p.TopType == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1 && p.TopType == true);
+                    ListProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2 && p.TopType == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 2 && p.TopType == true);
                 }
 
                 if (feetype == "vip")
                 {
-                    ListProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && p.IsVip == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1 && p.IsVip == true);
+                    ListProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2 && p.IsVip == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 2 && p.IsVip == true);
                 }
 
                 if (feetype == "hot")
                 {
-                    ListProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && p.IsHot == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1 && p.IsHot == true);
+                    ListProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2 && p.IsHot == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 2 && p.IsHot == true);
                 }
 
                 bool HasNew = unitOfWork.ProductRepository.GetProducts().Any(p => p.Type == 2 && (p.IdCustomer != null || p.CreateBy != 1) && (p.IsView == false || p.IsView == null));

@@ -43,18 +43,18 @@ namespace MireTec.Areas.Admin.Controllers
         {
             try
             {
-                var model = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1);
+                var model = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 3) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 3);
                 if (feetype == "toptype")
                 {
-                    model = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && p.TopType == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1 && p.TopType == true);
+                    model = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 3 && p.TopType == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 3 && p.TopType == true);
                 }
                 if (feetype == "vip")
                 {
-                    model = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && p.IsVip == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1 && p.IsVip == true);
+                    model = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 3 && p.IsVip == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 3 && p.IsVip == true);
                 }
                 if (feetype == "hot")
                 {
-                    model = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && p.IsHot == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1 && p.IsHot == true);
+                    model = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 3 && p.IsHot == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 3 && p.IsHot == true);
                 }
 
                 bool checkNew = unitOfWork.ProductRepository.GetProducts().Any(p => p.Type == 3 && (p.IdCustomer != null || p.CreateBy != 1) && (p.IsView == null || p.IsView == false));
@@ -558,6 +558,7 @@ namespace MireTec.Areas.Admin.Controllers
 
                 StreamReader responseReader = new StreamReader((request.GetResponse()).GetResponseStream());
                 string respBody = responseReader.ReadToEnd();
+                responseReader.Close();
 
                 string[] parts = respBody.Split(':');
                 if (parts.Length == 3)
