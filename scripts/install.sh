@@ -11,6 +11,7 @@ if ! dpkg -s $debs >/dev/null 2>&1; then
 fi
 
 npm install --no-audit --no-fund --loglevel=error
+mkdir -p src/Scripts/Core
 cp node_modules/jquery/dist/jquery.min.js src/Scripts/Core/jquery.js
 cp node_modules/datatables.net/js/jquery.dataTables.min.js src/Areas/Admin/Scripts/themes/js/jquery.dataTables.js
 
