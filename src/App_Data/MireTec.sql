@@ -89,7 +89,7 @@ CREATE TABLE DomainWarehouse (
 
 CREATE TABLE ExtensionDomain (
     Id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Name TEXT, Popular BIT, Sort INTEGER);
+    Name TEXT, Popular BIT);
 
 -- Site configuration; Server and Port point at the SMTP server that the start script runs.
 INSERT INTO Config (Id, Value) VALUES
@@ -134,9 +134,9 @@ INSERT INTO ImageConfig (Module, Key, Width, Height, IsRatio) VALUES
     ('slider', 'large', 600, 300, 1), ('slider', 'medium', 300, 150, 0), ('slider', 'thumb', 120, 60, 0),
     ('news', 'large', 800, 600, 1), ('news', 'medium', 400, 300, 0), ('news', 'thumb', 150, 100, 0);
 
-INSERT INTO ExtensionDomain (Name, Popular, Sort) VALUES
-    ('com', 1, 1), ('net', 1, 2), ('vn', 1, 3), ('com.vn', 1, 4),
-    ('org', 0, 5), ('info', 0, 6), ('biz', 0, 7), ('net.vn', 0, 8);
+INSERT INTO ExtensionDomain (Name, Popular) VALUES
+    ('com', 1), ('net', 1), ('vn', 1), ('com.vn', 1),
+    ('org', 0), ('info', 0), ('biz', 0), ('net.vn', 0);
 
 -- News categories: 1 news (its children feed the blog column), 2 questions, 3 blog.
 INSERT INTO NewsCategory (Id, Name, IdParent, Sort, Active, DateCreate) VALUES

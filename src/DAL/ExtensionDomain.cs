@@ -7,6 +7,5 @@ namespace MireTec.DAL
         public int Id { get; set; }
         public string Name { get; set; }
         public bool? Popular { get; set; }
-        public int? Sort { get; set; }
     }
 }

@@ -10,9 +10,6 @@ namespace MireTec.Models
         public int Id { get; set; }
         public string Username { get; set; }
         public string Password { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
-        public string Email { get; set; }
         public int? RoleId { get; set; }
         public bool? IsActive { get; set; }
         public string LanguageAbbreviation { get; set; }
@@ -26,9 +23,6 @@ namespace MireTec.Models
             Id = user.Id;
             Username = user.Username;
             Password = user.Password;
-            FirstName = user.FirstName;
-            LastName = user.LastName;
-            Email = user.Email;
             RoleId = user.RoleId;
             IsActive = user.IsActive;
             LanguageAbbreviation = string.IsNullOrEmpty(user.LanguageAbbreviation) ? "vi-VN" : user.LanguageAbbreviation;
