@@ -5,6 +5,7 @@
 //   data-sort-url     a select of positions posted as id, num and pid (swap with that position)
 //   data-savesort-url an input posted as id and sort on change
 //   data-ajax-form    a form posted in the background; its answer is an alert or a URL to go to
+//   .is-view          a "mark all as viewed" button (data-url); the answer's html takes its place
 $(function () {
     function say(answer) {
         if (answer && answer.alert) {
@@ -68,6 +69,13 @@ $(function () {
             if (answer.result && form.data('ajax-form')) {
                 location.href = form.data('ajax-form');
             }
+        });
+    });
+
+    $(document).on('click', '.is-view', function () {
+        var button = $(this);
+        $.post(button.data('url'), { isView: true }, function (answer) {
+            button.replaceWith(answer.html);
         });
     });
 
