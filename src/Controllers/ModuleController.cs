@@ -30,8 +30,8 @@ namespace MireTec.Controllers
  
         public PartialViewResult MainAds()
         {
-            // Slot 2 also requires Type 2 and caps at five.
-            var model = unitOfWork.SliderPartnerRepository.GetSliderPartners().Where(a => a.Position == 2 && a.DatePost <= DateTime.Now && a.DateExpire >= DateTime.Now && a.Type==2).Take(5);
+            // Slot 2 caps at five.
+            var model = unitOfWork.SliderPartnerRepository.GetSliderPartners().Where(a => a.Position == 2 && a.DatePost <= DateTime.Now && a.DateExpire >= DateTime.Now).Take(5);
             return PartialView(model);
         }
 
