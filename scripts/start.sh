@@ -30,7 +30,7 @@ echo $! > "$RUNDIR/smtp.pid"
 echo $! > "$RUNDIR/proxy.pid"
 
 http_proxy="http://127.0.0.1:$PROXY_PORT" no_proxy="127.0.0.1,localhost" \
-TMPDIR="$RUNDIR/tmp" MONO_IOMAP=all \
+TMPDIR="$RUNDIR/tmp" \
     fastcgi-mono-server4 /applications=/:"$WEBROOT" /socket=tcp:127.0.0.1:"$FCGI_PORT" \
     > "$RUNDIR/fastcgi.log" 2>&1 &
 echo $! > "$RUNDIR/fastcgi.pid"

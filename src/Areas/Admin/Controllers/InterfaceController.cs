@@ -421,13 +421,13 @@ namespace MireTec.Areas.Admin.Controllers
             IEnumerable<ProductImage> ProductImages = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId);
             foreach (var ProductImage in ProductImages)
             {
-                var path = Server.MapPath("~/Images/Interface/" + productId + "/" + ProductImage.Image);
+                var path = Server.MapPath("~/Images/interface/" + productId + "/" + ProductImage.Image);
                 Command.DeleteFile(path); //Delete Image
 
-                path = Server.MapPath("~/Images/Interface/" + productId + "/thumb/" + ProductImage.Image);
+                path = Server.MapPath("~/Images/interface/" + productId + "/thumb/" + ProductImage.Image);
                 Command.DeleteFile(path);
 
-                path = Server.MapPath("~/Images/Interface/" + productId + "/medium/" + ProductImage.Image);
+                path = Server.MapPath("~/Images/interface/" + productId + "/medium/" + ProductImage.Image);
                 Command.DeleteFile(path);
             }
 

@@ -62,11 +62,7 @@ namespace MireTec.Areas.Admin.Controllers
                     file = Request.Files[1];
                     if (!string.IsNullOrEmpty(file.FileName))
                     {
-                        var fileName = Path.GetFileName(file.FileName);
-                        var path = Server.MapPath("~/Files/news/" + news.Id);
-                        Command.DeleteFile(string.Format("{0}\\{1}", path, Path.GetFileName(news.AttachedFile)));
-                        Command.SaveFile(path, fileName, file);
-                        news.AttachedFile = fileName;
+                        news.AttachedFile = Path.GetFileName(file.FileName);
                     }
                 }
                 catch (Exception e)
@@ -80,6 +76,11 @@ namespace MireTec.Areas.Admin.Controllers
             news.DateUpdate = DateTime.Now;
             unitOfWork.NewsRepository.InsertNews(news);
             unitOfWork.NewsRepository.Save();
+            // The attachment goes in the folder of the news' own id, known only after the insert.
+            if (news.AttachedFile != null)
+            {
+                Command.SaveFile(Server.MapPath("~/Files/news/" + news.Id), news.AttachedFile, Request.Files[1]);
+            }
 
             return RedirectToAction("Index");
         }
@@ -183,14 +184,14 @@ namespace MireTec.Areas.Admin.Controllers
                 return HttpNotFound();
             }
             var image = Path.GetFileName(model.Image);
-            var path = Server.MapPath("~/Images/news/" + model.Id + "/" + image);
+            var path = Server.MapPath("~/Images/news/" + image);
             Command.DeleteFile(path);
             path = Server.MapPath("~/Images/news/thumb/" + image);
             Command.DeleteFile(path);
             path = Server.MapPath("~/Images/news/medium/" + image);
             Command.DeleteFile(path);
 
-            path = Server.MapPath("~/files/news/" + model.Id + "/" + Path.GetFileName(model.AttachedFile));
+            path = Server.MapPath("~/Files/news/" + model.Id + "/" + Path.GetFileName(model.AttachedFile));
             Command.DeleteFile(path);
 
             unitOfWork.NewsRepository.DeleteNews(id);

@@ -288,7 +288,7 @@ namespace MireTec.Areas.Admin.Controllers
 
             // Each product's photos go in a folder named after its Id; the original, thumb and
             // medium copies are deleted from there later.
-            string physicalPath = Server.MapPath("~/Images/product/" + product.Id);
+            string physicalPath = Server.MapPath("~/Images/Product/" + product.Id);
             Command.CreateFolder(physicalPath);
 
             // Reads Request.Files directly, so every posted file counts, not only those bound to
