@@ -250,7 +250,8 @@ def test_interface_create_list_toggle_and_delete(site, admin):
     pid = site.sql("SELECT Id FROM Product WHERE Name = ? AND Type = 2", (name,))[0][0]
     assert name in words(admin.get(site.url(A + "/Interface/Index?cateId=3&feetype=vip")).text)
     image = site.sql("SELECT Image FROM ProductImage WHERE IdProduct = ?", (pid,))[0][0]
-    assert os.path.exists(os.path.join(site.webroot, "Images", "interface", str(pid), image))
+    theme = os.path.join(site.webroot, "Images", "interface", str(pid))
+    assert os.path.exists(os.path.join(theme, image))
     r = post(admin, site, A + "/Interface/Edit", {"Id": pid, "Name": name + " mới", "Category": "1", "Price": "7",
                                                   "Summary": "", "Description": ""})
     assert name + " mới" in words(r.text)
@@ -258,6 +259,7 @@ def test_interface_create_list_toggle_and_delete(site, admin):
     assert product_row(site, pid)["IsVip"] == 0
     assert admin.post(site.url(A + "/Interface/Delete/%d" % pid)).json() is True
     assert site.sql("SELECT COUNT(*) FROM Product WHERE Id = ?", (pid,)) == [(0,)]
+    assert not any(os.path.exists(os.path.join(theme, d, image)) for d in ("", "thumb", "medium"))
 
 
 def test_ads_create_list_edit_and_delete(site, admin):
@@ -303,11 +305,13 @@ def test_product_create_edit_images_and_soft_delete(site, admin):
     assert r.json() is True
     images = site.sql("SELECT Id, Image FROM ProductImage WHERE IdProduct = ? ORDER BY Id", (pid,))
     assert len(images) == 2
-    assert all(os.path.exists(os.path.join(site.webroot, "Images", "product", str(pid), i)) for _, i in images)
+    folder = os.path.join(site.webroot, "Images", "Product", str(pid))
+    assert all(os.path.exists(os.path.join(folder, i)) for _, i in images)
     assert admin.post(site.url(A + "/Product/IsAvatar"), data={"id": images[1][0], "preId": 0}).json() == images[1][0]
     assert "Ảnh đại diện" in words(admin.get(site.url(A + "/Product/Edit/%d" % pid)).text)
     assert admin.post(site.url(A + "/Product/DeleteImageById/%d" % images[0][0])).json() is True
     assert site.sql("SELECT Id, Avatar FROM ProductImage WHERE IdProduct = ?", (pid,)) == [(images[1][0], 1)]
+    assert not any(os.path.exists(os.path.join(folder, d, images[0][1])) for d in ("", "thumb", "medium"))
 
     # Edit splits the fields back and packs them again.
     r = admin.get(site.url(A + "/Product/Edit/%d" % pid))
@@ -322,6 +326,7 @@ def test_product_create_edit_images_and_soft_delete(site, admin):
     # Soft delete: the row stays, marked deleted, and leaves the list; its images go.
     assert product_row(site, pid)["IsDeleted"] == 1
     assert site.sql("SELECT COUNT(*) FROM ProductImage WHERE IdProduct = ?", (pid,)) == [(0,)]
+    assert not os.path.exists(os.path.join(folder, images[1][1]))
     assert name not in words(admin.get(site.url(A + "/Product/Index")).text)
 
 
@@ -424,11 +429,14 @@ def test_news_create_edit_toggle_tips_page_and_delete(site, admin):
     r = admin.post(site.url(A + "/News/Create"),
                    data={"Name": name, "IdCategory": cid, "Summary": "Tóm tắt", "Description": "<p>Nội dung</p>",
                          "IsHot": "true"},
-                   files=[("files", ("anh.png", png(), "image/png")), ("files", ("", b"", "application/octet-stream"))])
+                   files=[("files", ("anh.png", png(), "image/png")), ("files", ("dau.txt", b"xyz", "text/plain"))])
     assert r.url.endswith(A + "/News") and name in words(r.text)
     nid, image, active, hot = site.sql("SELECT Id, Image, Active, IsHot FROM News WHERE Name = ?", (name,))[0]
     assert (active, hot) == (1, 1) and image.endswith("-anh.png")
-    assert os.path.exists(os.path.join(site.webroot, "Images", "news", image))
+    images = [os.path.join(site.webroot, "Images", "news", d, image) for d in ("", "thumb", "medium")]
+    assert all(os.path.exists(f) for f in images)
+    link = re.search(r'href="(/Files/news/%d/dau\.txt)"' % nid, admin.get(site.url(A + "/News/Edit/%d" % nid)).text)
+    assert site.get(link.group(1)).text == "xyz"
     assert name in words(admin.get(site.url(A + "/News/Index?newsCateId=%d" % cid)).text)
     # Active news shows on the public tips page of its category.
     assert name in words(site.get("/meo-%s" % tag).text)
@@ -447,4 +455,5 @@ def test_news_create_edit_toggle_tips_page_and_delete(site, admin):
     assert name not in words(site.get("/meo-%s" % tag).text)
     assert admin.post(site.url(A + "/News/Delete/%d" % nid)).json() is True
     assert site.sql("SELECT COUNT(*) FROM News WHERE Id = ?", (nid,)) == [(0,)]
+    assert not any(os.path.exists(f) for f in images + [os.path.join(site.webroot, "Files", "news", str(nid), "tai-lieu.txt")])
     admin.post(site.url(A + "/NewsCategory/Delete/%d" % cid))

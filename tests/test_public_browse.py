@@ -2,7 +2,7 @@
 import datetime
 import re
 
-from conftest import text
+from conftest import text, words
 
 NOW = datetime.datetime.now()
 
@@ -115,12 +115,15 @@ def test_domains_directory_details_and_viewer_count(site):
     assert 'href="/ten-mien-dep-pb-ten-mien-y-%d"' % cat_y in d  # LeftDirectory
     page(site, "/ten-mien/zeta-pb-domain-%d" % pid)
     assert site.sql("SELECT Viewer FROM Product WHERE Id = ?", (pid,))[0][0] == 2
+    # An unknown id shows the site's error page, not the stack trace.
+    r = site.get("/ten-mien/khong-co-999999")
+    assert "Xin lỗi" in main(r.text) and "Exception" not in r.text
 
 
 def test_websites_directory_details_and_hot_list(site):
     cat_x, cat_y = add_category(site, "Pb Web X"), add_category(site, "Pb Web Y")
     pid = add_product(site, "Pb Web Shop", 3, cat_x, "pbwebshop.vn", TopType=1)
-    add_product(site, "Pb Web Khac", 3, cat_y, "pbwebkhac.vn")
+    ranked = add_product(site, "Pb Web Khac", 3, cat_y, "vnexpress.net")
     add_product(site, "Pb Domain Not Web", 1, cat_x, "pbnotweb.vn")
     r = page(site, "/trang-web-vang?pageIndex=%d" % top_page(site, pid, 3, 8))
     assert "Pb Web Shop" in main(r.text) and 'href="/trang-web-vang-pb-web-x-%d"' % cat_x in main_html(r.text)
@@ -129,6 +132,8 @@ def test_websites_directory_details_and_hot_list(site):
     assert "Pb Web Shop" not in main(page(site, "/trang-web-vang-pb-web-x-%d?firstchar=A" % cat_x).text)
     d = page(site, "/trang-web/pb-web-shop-%d" % pid).text
     assert "pbwebshop.vn" in main(d) and 'href="/trang-web-vang-pb-web-y-%d"' % cat_y in d
+    assert "Google PageRank: -1 · Alexa Rank: -1" in words(main_html(d))
+    assert "Google PageRank: 7 · Alexa Rank: 6" in words(main_html(page(site, "/trang-web/pb-web-khac-%d" % ranked).text))
     assert site.sql("SELECT Viewer FROM Product WHERE Id = ?", (pid,))[0][0] == 1
 
 
@@ -239,7 +244,8 @@ def test_site_blocks_ads_footer_and_header(site):
     day = datetime.timedelta(days=1)
     site.sql(sql, ("Pb Left Ad", "http://left.example", 1, 1, stamp(now - day), stamp(now + day)))
     site.sql(sql, ("Pb Old Ad", "http://old.example", 1, 1, stamp(now - 3 * day), stamp(now - day)))
-    site.sql(sql, ("Pb Main Ad", "http://main.example", 2, 2, stamp(now - day), stamp(now + day)))
+    # The admin leaves Type empty.
+    site.sql(sql, ("Pb Main Ad", "http://main.example", 2, None, stamp(now - day), stamp(now + day)))
     site.sql(sql, ("Pb Right Ad", "http://right.example", 3, 1, stamp(now - day), stamp(now + day)))
     add_news(site, 2, "Pb cau hoi footer")
     add_news(site, 3, "Pb blog footer")

@@ -147,7 +147,8 @@ def test_page_rank_known_and_unknown(site):
     page = words(s.post(site.url("/Module/PageRank"), data={"domain": unknown}).text)
     assert "Google PageRank của %s: -1" % unknown in page and "Alexa Rank của %s: -1" % unknown in page
 
-    assert "Alexa Rank của matbao.vn: 310" in words(site.post("/Module/PageRankAlexe", data={"domain": "matbao.vn"}).text)
+    alexa = re.search(r'<a href="([^"]+)">Kiểm tra Alexa Rank</a>', site.get("/").text).group(1)
+    assert "Alexa Rank của matbao.vn: 310" in words(site.post(alexa, data={"domain": "matbao.vn"}).text)
     assert site.get("/Web/PageRankGoogle?domain=matbao.vn").text == "5"
     assert site.get("/Web/PageRankAlexe?domain=google.com").text == "1"
     assert site.get("/Web/PageRankGoogle?domain=" + unknown).text == "-1"
