@@ -43,6 +43,11 @@ def product_row(site, pid):
     return dict(zip(cols, row))
 
 
+def sizes(folder, image):
+    """The original, thumb and medium copies of an uploaded image."""
+    return [os.path.join(folder, d, image) for d in ("", "thumb", "medium")]
+
+
 def product_id(site, name, ptype):
     return site.sql("SELECT Id FROM Product WHERE DomainName = ? AND Type = ?", (name, ptype))[0][0]
 
@@ -259,7 +264,7 @@ def test_interface_create_list_toggle_and_delete(site, admin):
     assert product_row(site, pid)["IsVip"] == 0
     assert admin.post(site.url(A + "/Interface/Delete/%d" % pid)).json() is True
     assert site.sql("SELECT COUNT(*) FROM Product WHERE Id = ?", (pid,)) == [(0,)]
-    assert not any(os.path.exists(os.path.join(theme, d, image)) for d in ("", "thumb", "medium"))
+    assert not any(os.path.exists(f) for f in sizes(theme, image))
 
 
 def test_ads_create_list_edit_and_delete(site, admin):
@@ -311,7 +316,7 @@ def test_product_create_edit_images_and_soft_delete(site, admin):
     assert "Ảnh đại diện" in words(admin.get(site.url(A + "/Product/Edit/%d" % pid)).text)
     assert admin.post(site.url(A + "/Product/DeleteImageById/%d" % images[0][0])).json() is True
     assert site.sql("SELECT Id, Avatar FROM ProductImage WHERE IdProduct = ?", (pid,)) == [(images[1][0], 1)]
-    assert not any(os.path.exists(os.path.join(folder, d, images[0][1])) for d in ("", "thumb", "medium"))
+    assert not any(os.path.exists(f) for f in sizes(folder, images[0][1]))
 
     # Edit splits the fields back and packs them again.
     r = admin.get(site.url(A + "/Product/Edit/%d" % pid))
@@ -433,7 +438,7 @@ def test_news_create_edit_toggle_tips_page_and_delete(site, admin):
     assert r.url.endswith(A + "/News") and name in words(r.text)
     nid, image, active, hot = site.sql("SELECT Id, Image, Active, IsHot FROM News WHERE Name = ?", (name,))[0]
     assert (active, hot) == (1, 1) and image.endswith("-anh.png")
-    images = [os.path.join(site.webroot, "Images", "news", d, image) for d in ("", "thumb", "medium")]
+    images = sizes(os.path.join(site.webroot, "Images", "news"), image)
     assert all(os.path.exists(f) for f in images)
     link = re.search(r'href="(/Files/news/%d/dau\.txt)"' % nid, admin.get(site.url(A + "/News/Edit/%d" % nid)).text)
     assert site.get(link.group(1)).text == "xyz"
