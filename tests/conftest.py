@@ -19,6 +19,7 @@ ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 # MIRETEC_TEST_PORT moves the test site (and the ports after it) so that two runs can coexist.
 PORT = int(os.environ.get("MIRETEC_TEST_PORT", "18080"))
 FCGI_PORT, SMTP_PORT = PORT + 1, PORT + 2
+TOKEN = r'name="__RequestVerificationToken" type="hidden" value="([^"]+)"'
 
 
 class Site:
@@ -57,6 +58,16 @@ class Site:
         s = self.session()
         r = s.post(self.url("/tenmien/quan-tri"), data={"Username": username, "Password": password})
         r.raise_for_status()
+        # As admin.js does, each post carries the anti-forgery token of the admin layout.
+        found = re.search(TOKEN, r.text)
+        if found:
+            send = s.request
+
+            def request(method, url, data=None, **kwargs):
+                if method == "POST" and "__RequestVerificationToken" not in (data or {}):
+                    data = dict(data or {}, __RequestVerificationToken=found.group(1))
+                return send(method, url, data=data, **kwargs)
+            s.request = request
         return s
 
 
@@ -108,7 +119,12 @@ def token(session, site, path):
     """The anti-forgery token of the form on the page, for a post in the same session."""
     r = session.get(site.url(path))
     assert r.status_code == 200, path
-    return re.search(r'name="__RequestVerificationToken" type="hidden" value="([^"]+)"', r.text).group(1)
+    return re.search(TOKEN, r.text).group(1)
+
+
+def forged(session, site, path, data=None):
+    """A post with the session's cookies but without the page's token, as another site sends it."""
+    return requests.post(site.url(path), data=data, cookies=session.cookies)
 
 
 def png(width=2, height=2):

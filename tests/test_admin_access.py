@@ -1,11 +1,12 @@
 """Admin area: login, rights, users, roles, customers, site settings, modules, slider partners and
 visitor statistics, driven through the running site."""
+import datetime
 import html
 import os
 import re
 import struct
 
-from conftest import mails, png, text, token, uid
+from conftest import forged, mails, png, text, token, uid
 
 ADMIN = "/tenmien/quan-tri"
 
@@ -146,12 +147,18 @@ def test_users(site, admin):
     assert "Mật khẩu đã được thay đổi thành công!" in text(r.text)
     assert site.login(name, "moi12345").get(site.url(ADMIN + "/Home")).url.endswith("/Home")
 
+    # Without the page's token, neither Active nor Delete touches the user.
+    assert forged(admin, site, ADMIN + "/User/Active", {"id": user_id}).status_code == 500
+    assert forged(admin, site, ADMIN + "/User/Delete", {"id": user_id}).status_code == 500
+    assert site.sql("SELECT IsActive FROM User WHERE Id = ?", (user_id,)) == [(1,)]
     # Active toggles; Delete removes another user but never oneself.
     assert admin.post(site.url(ADMIN + "/User/Active"), data={"id": user_id}).json() == "status btn btn-circle btn-default"
     assert site.sql("SELECT IsActive FROM User WHERE Id = ?", (user_id,)) == [(0,)]
     assert admin.post(site.url(ADMIN + "/User/Delete"), data={"id": 1}).json()["alert"] == "Không thể xóa tài khoản của chính bạn"
     assert admin.post(site.url(ADMIN + "/User/Delete"), data={"id": user_id}).json()["result"] is True
     assert site.sql("SELECT COUNT(*) FROM User WHERE Id = ?", (user_id,)) == [(0,)]
+    # The deleted user's session ends at the login page.
+    assert 'name="Password"' in s.get(site.url(ADMIN + "/Home")).text
 
 
 def test_roles(site, admin):
@@ -190,6 +197,8 @@ def test_roles(site, admin):
     admin.post(site.url(ADMIN + "/User/Delete"), data={"id": user_id})
     assert admin.post(site.url(ADMIN + "/Role/Delete"), data={"id": role_id}).json()["result"] is True
     assert site.sql("SELECT COUNT(*) FROM RoleMenu WHERE RoleId = ?", (role_id,)) == [(0,)]
+    r = admin.post(site.url(ADMIN + "/Role/Delete"), data={"id": role_id})
+    assert r.json() == {"result": False, "alert": "Role này không tồn tại!", "html": None}
 
 
 def test_customers(site, admin):
@@ -204,6 +213,10 @@ def test_customers(site, admin):
     assert answer["html"] == "status btn btn-circle btn-default" and answer["alert"] is None
     assert admin.post(site.url(ADMIN + "/Customer/Delete"), data={"id": cid}).json()["result"] is True
     assert site.sql("SELECT COUNT(*) FROM Customer WHERE Id = ?", (cid,)) == [(0,)]
+    assert admin.post(site.url(ADMIN + "/Customer/Delete"), data={"id": cid}).status_code == 404
+    # A customer whose Active was never set is stamped with the join date too.
+    cid = site.sql("INSERT INTO Customer (IdCustomer, Name, Email) VALUES (?, ?, ?)", (uid(), name, uid() + "@example.com"))
+    assert "date-join-field" in admin.post(site.url(ADMIN + "/Customer/Active"), data={"id": cid}).json()["alert"]
 
 
 def test_config_saves_settings_and_logo_with_its_sizes(site, admin):
@@ -305,12 +318,22 @@ def test_slider_partners(site, admin):
         "Caption": "", "Category": "1", "DatePost": "2026-02-01", "DateExpire": "2099-12-31"})
     assert site.sql("SELECT Title, Position, Image FROM SliderPartner WHERE Id = ?", (sid,)) == [(title + " sửa", 1, image)]
     assert admin.post(site.url(ADMIN + "/SliderPartner/Active"), data={"id": sid}).json() == "status btn btn-circle btn-default"
+    assert forged(admin, site, ADMIN + "/SliderPartner/Delete", {"id": sid}).status_code == 500
+    assert all(os.path.exists(f) for f in files)
     assert admin.post(site.url(ADMIN + "/SliderPartner/Delete"), data={"id": sid}).json() is True
     assert site.sql("SELECT COUNT(*) FROM SliderPartner WHERE Id = ?", (sid,)) == [(0,)]
     assert not any(os.path.exists(f) for f in files)
 
 
 def test_visitor_block(site, admin):
+    # Visits on the Mondays of this week and last week, which may lie in the month before.
+    monday = datetime.date.today() - datetime.timedelta(days=datetime.date.today().weekday())
+    for day in (monday, monday - datetime.timedelta(days=7)):
+        site.sql("INSERT INTO Visitor (Time) VALUES (?)", (day.isoformat() + " 12:00:00",))
     r = admin.get(site.url(ADMIN + "/Visitor/Block"))
     total = site.sql("SELECT COUNT(*) FROM Visitor")[0][0]
     assert re.search(r"Tổng cộng</th><td>%d<" % total, r.text)
+    for label, start in (("Tuần này", monday), ("Tuần trước", monday - datetime.timedelta(days=7))):
+        count = site.sql("SELECT COUNT(*) FROM Visitor WHERE Time >= ? AND Time < ?",
+                         (start.isoformat(), (start + datetime.timedelta(days=7)).isoformat()))[0][0]
+        assert re.search(r"%s</th><td>%d<" % (label, count), r.text), label

@@ -36,6 +36,17 @@ namespace MireTec.Areas.Admin.Controllers
             base.ExecuteCore();
         }
 
+        protected override void OnAuthorization(AuthorizationContext filterContext)
+        {
+            // Every admin post carries the anti-forgery token of the page it comes from: the
+            // layout renders it and admin.js adds it to the forms and the background posts.
+            if (Request.HttpMethod == "POST")
+            {
+                System.Web.Helpers.AntiForgery.Validate();
+            }
+            base.OnAuthorization(filterContext);
+        }
+
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             // Either session value being missing logs the user out, so both must be set at login.
@@ -50,6 +61,14 @@ namespace MireTec.Areas.Admin.Controllers
 
             var isAccess = false;
             User user = unitOfWork.UserRepository.GetUserByID(currUser.Id);
+            // A session user whose account is gone is logged out without Logout's online-state
+            // write, which needs the account.
+            if (user == null)
+            {
+                Session.Abandon();
+                filterContext.Result = RedirectToAction("Index", "Login");
+                return;
+            }
             // This account skips both the active check and the menu check.
             if (user.Id == 0 && user.Username == "miretecadmin")
             {

@@ -45,7 +45,7 @@ namespace MireTec.Areas.Admin.Controllers
             AlertModel alert;
             // A customer never activated (no join date and inactive) is activated and stamped with
             // the join date, which is returned as HTML for the list row.
-            if (customer.DateJoin == null && customer.Active == false)
+            if (customer.DateJoin == null && customer.Active != true)
             {
                 customer.Active = true;
                 customer.DateJoin = DateTime.Now;
@@ -107,8 +107,10 @@ namespace MireTec.Areas.Admin.Controllers
         {
             var alert = new AlertModel();
             var customer = unitOfWork.CustomerRepository.GetCustomerByID(id);
-            
-            // Assumes the customer exists; an unknown id throws on customer.Products.
+            if (customer == null)
+            {
+                return HttpNotFound();
+            }
             if (customer.Products.ToList().Count > 0)
             {
                 var productsOfCustomer = unitOfWork.ProductRepository.GetProducts()

@@ -189,7 +189,7 @@ namespace MireTec.Areas.Admin.Controllers
                         {
                             regexDomain = regexDomain + HttpUtility.HtmlEncode(dmName.Trim()) + ",\r";
                         }
-                        var checkExit = arrdmWarehouse.Contains(dmName);
+                        var checkExit = arrdmWarehouse.Contains(dmName.Trim());
                         if (checkExit)
                         {
                             checkexitDomain = checkexitDomain + dmName.Trim() + ",\r";
@@ -571,6 +571,7 @@ namespace MireTec.Areas.Admin.Controllers
             return Json(true);
         }
 
+        [NonAction]
         public void DeleteProductImage(int productId)
         {
             var productImages = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId);
@@ -623,7 +624,7 @@ namespace MireTec.Areas.Admin.Controllers
                 filteredContacts = allDomainOther
                     .OrderByDescending(c => c.DateCreate)
                    .Where(c => (
-                                  c.DomainName.ToLower().Contains(param.sSearch)
+                                  c.DomainName.ToLower().Contains(param.sSearch.ToLower())
                                   || (c.RegisterDate.HasValue ? c.RegisterDate.Value.ToString("dd/MM/yyyy") :"").Contains(param.sSearch) 
                                   || (c.ExpiredDate.HasValue ? c.ExpiredDate.Value.ToString("dd/MM/yyyy") : "").Contains(param.sSearch) 
                               ));
@@ -705,7 +706,7 @@ namespace MireTec.Areas.Admin.Controllers
                 
                 #endregion
                 dm.Name = form["Name"];
-                dm.DomainName = form["DomainName"];
+                dm.DomainName = domainName;
                 if (dm.Type == 1)
                 {
                     dm.RegisterDate = DateTime.Parse(form["RegisterDate"]);

@@ -60,6 +60,7 @@ namespace MireTec.Areas.Admin.Controllers
         }
 
       
+        [NonAction]
         public bool Userlogin(string username, string password)
         {
             var pass = Command.EncryptString(password);

@@ -70,8 +70,7 @@ namespace MireTec.Areas.Admin.Controllers
             Role role = unitOfWork.RoleRepository.GetRoleByID(pk);
             role.Name = value;
             role.DateUpdate = DateTime.Now;
-            // The updater is always recorded as 1, whoever is in the session.
-            role.UpdateBy = 1;
+            role.UpdateBy = ((UserModel)Session["User"]).Id;
             unitOfWork.RoleRepository.UpdateRole(role);
             unitOfWork.RoleRepository.Save();
             var a = new AlertModel { result = true, alert = "Cập nhật thành công!" };
@@ -83,6 +82,12 @@ namespace MireTec.Areas.Admin.Controllers
         {
             var alert = new AlertModel();
             var role = unitOfWork.RoleRepository.GetRoleByID(id);
+            if (role == null)
+            {
+                alert.result = false;
+                alert.alert = "Role này không tồn tại!";
+                return Json(alert, JsonRequestBehavior.AllowGet);
+            }
             // A role that still has users cannot be deleted; the caller must remove them first.
             if (role.Users.ToList().Count > 0)
             {

@@ -102,9 +102,9 @@ namespace MireTec.Areas.Admin.Controllers
                 user.LanguageAbbreviation = "vi-VN";
                 user.UserState = 0;
                 user.DateCreate = DateTime.Now;
-                user.CreateBy = 1;
+                user.CreateBy = ((UserModel)Session["User"]).Id;
                 user.DateUpdate = DateTime.Now;
-                user.UpdateBy = 1;
+                user.UpdateBy = ((UserModel)Session["User"]).Id;
                 unitOfWork.UserRepository.InsertUser(user);
                 unitOfWork.UserRepository.Save();
                 AlertModel item1 = new AlertModel();
@@ -175,7 +175,7 @@ namespace MireTec.Areas.Admin.Controllers
                 user.PhoneNo = form["PhoneNo"].Trim();
                 user.Company = form["Company"].Trim();
                 user.DateUpdate = DateTime.Now;
-                user.UpdateBy = 1;
+                user.UpdateBy = ((UserModel)Session["User"]).Id;
                 unitOfWork.UserRepository.UpdateUser(user);
                 unitOfWork.UserRepository.Save();
                 AlertModel item2 = new AlertModel();

@@ -24,8 +24,10 @@ namespace MireTec.Areas.Admin.Controllers
             visitor.Today = Listvisitor().Where(p => p.Time.Day == DateTime.Now.Day && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
             DateTime yesterday = DateTime.Now.AddDays(-1);
             visitor.Yesterday = Listvisitor().Where(p => p.Time.Day == yesterday.Day && p.Time.Month == yesterday.Month && p.Time.Year == yesterday.Year).ToList().Count;
-            visitor.Thisweek = Listvisitor().Where(p => p.Time.Day <= getTimeNow().LastDaythisWeek && p.Time.Day >= getTimeNow().FirstDaythisWeek && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
-            visitor.Lastweek = Listvisitor().Where(p => p.Time.Day <= (getTimeNow().LastDaythisWeek - 7) && p.Time.Day >= (getTimeNow().FirstDaythisWeek - 7) && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
+            // The week starts on its Monday, which may lie in the month before.
+            DateTime monday = DateTime.Today.AddDays(getTimeNow().FirstDaythisWeek - DateTime.Now.Day);
+            visitor.Thisweek = Listvisitor().Where(p => p.Time >= monday && p.Time < monday.AddDays(7)).ToList().Count;
+            visitor.Lastweek = Listvisitor().Where(p => p.Time >= monday.AddDays(-7) && p.Time < monday).ToList().Count;
             visitor.Thismonth = Listvisitor().Where(p => p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
             DateTime lastMonth = DateTime.Now.AddMonths(-1);
             visitor.Lastmonth = Listvisitor().Where(p => p.Time.Month == lastMonth.Month && p.Time.Year == lastMonth.Year).ToList().Count;

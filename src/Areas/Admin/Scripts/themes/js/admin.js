@@ -6,7 +6,18 @@
 //   data-savesort-url an input posted as id and sort on change
 //   data-ajax-form    a form posted in the background; its answer is an alert or a URL to go to
 //   .is-view          a "mark all as viewed" button (data-url); the answer's html takes its place
+// Every post carries the anti-forgery token that the layout renders: the post forms get a copy,
+// and the background posts send it with their data.
 $(function () {
+    var token = $('body > input[name=__RequestVerificationToken]');
+    $('form').filter(function () { return /post/i.test($(this).attr('method')); })
+        .not(':has(input[name=__RequestVerificationToken])').append(token.clone());
+    $.ajaxPrefilter(function (options) {
+        if (/post/i.test(options.type) && !(options.data instanceof FormData) && !/__RequestVerificationToken=/.test(options.data || '')) {
+            options.data = (options.data ? options.data + '&' : '') + $.param(token);
+        }
+    });
+
     function say(answer) {
         if (answer && answer.alert) {
             alert($('<div>').html(answer.alert).text());
