@@ -4,7 +4,7 @@ import html
 import os
 import re
 
-from conftest import png, token, uid, words
+from conftest import forged, png, token, uid, words
 
 A = "/tenmien/quan-tri"
 
@@ -242,6 +242,11 @@ def test_website_create_list_edit_and_page_rank(site, admin):
                         data={"optionType": 3, "idList": answer["message"], "countTimer": 1}).json()
     assert answer["result"] == 2
 
+    # Without the page's token, neither a toggle nor Delete touches the website.
+    assert forged(admin, site, A + "/Website/IsHot/%d" % pid).status_code == 500
+    assert forged(admin, site, A + "/Website/Delete/%d" % pid).status_code == 500
+    assert product_row(site, pid)["IsHot"] == 1
+
 
 def test_interface_create_list_toggle_and_delete(site, admin):
     name = "Giao diện %s" % uid()
@@ -257,6 +262,10 @@ def test_interface_create_list_toggle_and_delete(site, admin):
     image = site.sql("SELECT Image FROM ProductImage WHERE IdProduct = ?", (pid,))[0][0]
     theme = os.path.join(site.webroot, "Images", "interface", str(pid))
     assert os.path.exists(os.path.join(theme, image))
+    assert admin.get(site.url(A + "/Interface/DeleteProductImage?productId=%d" % pid)).status_code == 404
+    assert forged(admin, site, A + "/Interface/Edit", {"Id": pid, "Name": "x", "Category": "1", "Price": "7",
+                                                     "Summary": "", "Description": ""}).status_code == 500
+    assert os.path.exists(os.path.join(theme, image)) and product_row(site, pid)["Name"] == name
     r = post(admin, site, A + "/Interface/Edit", {"Id": pid, "Name": name + " mới", "Category": "1", "Price": "7",
                                                   "Summary": "", "Description": ""})
     assert name + " mới" in words(r.text)
@@ -281,6 +290,9 @@ def test_ads_create_list_edit_and_delete(site, admin):
     assert name + " sửa" in words(r.text)
     assert product_row(site, pid)["IdCategory"] == 1
     assert admin.post(site.url(A + "/Ads/TopType/%d" % pid)).json() == "TopType btn btn-circle btn-info"
+    assert admin.get(site.url(A + "/Ads/DeleteProductImage?productId=%d" % pid)).status_code == 404
+    assert forged(admin, site, A + "/Ads/Delete/%d" % pid).status_code == 500
+    assert site.sql("SELECT COUNT(*) FROM Product WHERE Id = ?", (pid,)) == [(1,)]
     assert admin.post(site.url(A + "/Ads/Delete/%d" % pid)).json() is True
     assert site.sql("SELECT COUNT(*) FROM Product WHERE Id = ?", (pid,)) == [(0,)]
 
@@ -327,6 +339,8 @@ def test_product_create_edit_images_and_soft_delete(site, admin):
     assert product_row(site, pid)["Description"] == "IR50404|Mekong|13%|5%|50kg|Có|12000|Hạt dài"
 
     assert admin.post(site.url(A + "/Product/IsHot/%d" % pid)).json() == "IsHot btn btn-circle btn-default"
+    assert admin.get(site.url(A + "/Product/DeleteProductImage?productId=%d" % pid)).status_code == 404
+    assert os.path.exists(os.path.join(folder, images[1][1]))
     assert admin.post(site.url(A + "/Product/Delete/%d" % pid)).json() is True
     # Soft delete: the row stays, marked deleted, and leaves the list; its images go.
     assert product_row(site, pid)["IsDeleted"] == 1
@@ -376,7 +390,7 @@ def test_category_create_sort_rename_and_delete_refused_while_used(site, admin):
     assert answer["result"] is True
     assert site.sql("SELECT Name FROM Category WHERE Id = ?", (ids[0],)) == [(names[0] + " mới",)]
     assert admin.post(site.url(A + "/Category/Active/%d" % ids[0])).json() == "status btn btn-circle btn-default"
-    assert "Tên miền" in admin.post(site.url(A + "/Category/GetCategoryTypes")).json()[0]
+    assert admin.post(site.url(A + "/Category/GetCategoryTypes")).json()[0] == {"value": 1, "text": "Tên miền"}
 
     pid = site.sql("INSERT INTO Product (Name, IdCategory, Type, IsDeleted) VALUES ('sp', ?, 4, 0)", (ids[1],))
     answer = admin.post(site.url(A + "/Category/Delete/%d" % ids[1])).json()

@@ -130,6 +130,10 @@ namespace MireTec.Areas.Admin.Controllers
                 var userSession = (UserModel)Session["User"];
                 var id = int.Parse(form["Id"]);
                 var product = unitOfWork.ProductRepository.GetProductByID(id);
+                if (product == null)
+                {
+                    return HttpNotFound();
+                }
 
                 product.Name = form["Name"];
                 product.Summary = form["Summary"];
@@ -264,7 +268,10 @@ namespace MireTec.Areas.Admin.Controllers
         public JsonResult SaveSort(int id, int? sort) 
         {
             var entity = unitOfWork.ProductRepository.GetProductByID(id);
-            
+            if (entity == null)
+            {
+                return Json(false);
+            }
             entity.Sort = null;
             if (sort != null)
             {
@@ -287,6 +294,7 @@ namespace MireTec.Areas.Admin.Controllers
             return Json(true);
         }
 
+	    [NonAction]
 	    public void DeleteProductImage(int productId)
 	    {
 			var productImage = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId);

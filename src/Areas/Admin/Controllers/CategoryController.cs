@@ -54,11 +54,11 @@ namespace MireTec.Areas.Admin.Controllers
                 value = c.Id,
                 text = c.Name
             });
-            var fruits = new string[data.Count()];
+            var fruits = new object[data.Count()];
             int i = 0;
             foreach(var item in data)
             {
-                fruits[i] = "{value: " + item.value + ", text: "+ item.text + "}";
+                fruits[i] = new { value = item.value, text = item.text };
                 i++;
             }
 

@@ -416,6 +416,7 @@ namespace MireTec.Areas.Admin.Controllers
             return Json(true);
         }
 
+        [NonAction]
         public void DeleteProductImage(int productId)
         {
             IEnumerable<ProductImage> ProductImages = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId);

@@ -372,9 +372,9 @@ namespace MireTec.Areas.Admin.Controllers
             return Json(true);
         }
         /// <summary>
-        /// This method is public, so MVC can route to it as an action. It does not call Save; the
-        /// caller's Save commits the image deletions.
+        /// It does not call Save; the caller's Save commits the image deletions.
         /// </summary>
+        [NonAction]
         public void DeleteProductImage(int productId)
         {
             List<ProductImage> images = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId).ToList();

@@ -55,6 +55,10 @@ namespace MireTec.Areas.Admin.Controllers
             int productType = int.Parse(form["pk"]);
 
             ProductType type = unitOfWork.ProductTypeRepository.GetProductTypeById(productType);
+            if (type == null)
+            {
+                return Json(false);
+            }
             type.Name = value;
             type.DateUpdate = System.DateTime.Now;
             unitOfWork.ProductTypeRepository.UpdateProductType(type);
@@ -68,6 +72,10 @@ namespace MireTec.Areas.Admin.Controllers
         public ActionResult Active(int id)
         {
             ProductType type = unitOfWork.ProductTypeRepository.GetProductTypeById(id);
+            if (type == null)
+            {
+                return HttpNotFound();
+            }
 
             // A null Active counts as inactive, so the first toggle sets it to true.
             if (type.Active == null)

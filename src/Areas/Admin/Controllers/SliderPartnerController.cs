@@ -65,9 +65,9 @@ namespace MireTec.Areas.Admin.Controllers
             slider.DateExpire = DateTime.Parse(form["DateExpire"]);
             slider.Active = true;
             slider.DateCreate = DateTime.Now;
-            slider.CreateBy = 1;
+            slider.CreateBy = ((UserModel)Session["User"]).Id;
             slider.DateUpdate = DateTime.Now;
-            slider.UpdateBy = 1;
+            slider.UpdateBy = ((UserModel)Session["User"]).Id;
             if (files != null)
             {
                 try
@@ -112,6 +112,10 @@ namespace MireTec.Areas.Admin.Controllers
         {
             int id = int.Parse(form["Id"]);
             SliderPartner slider = unitOfWork.SliderPartnerRepository.GetSliderPartnerByID(id);
+            if (slider == null)
+            {
+                return HttpNotFound();
+            }
             slider.Title = form["Title"];
             slider.Link = form["Link"];
             slider.Caption = form["Caption"];
@@ -128,12 +132,10 @@ namespace MireTec.Areas.Admin.Controllers
                     {
                         string strFile = file.FileName;
                         string path = Server.MapPath("~/Images/sliderpartner/");
-                        // The old image is deleted before the new one is saved, so if the save
-                        // fails the slider still points at a file that is gone.
-                        Command.DeleteImage(path, slider.Image);
-
+                        // The old image is deleted once the new one is saved.
                         string filename = Command.GetNameImage(file);
                         Command.SaveImage(path, filename, file, "slider");
+                        Command.DeleteImage(path, slider.Image);
                         slider.Image = filename;
                     }
                 }
@@ -143,7 +145,7 @@ namespace MireTec.Areas.Admin.Controllers
                 }
             }
             slider.DateUpdate = DateTime.Now;
-            slider.UpdateBy = 1;
+            slider.UpdateBy = ((UserModel)Session["User"]).Id;
             unitOfWork.SliderPartnerRepository.UpdateSliderPartner(slider);
             unitOfWork.SliderPartnerRepository.Save();
             return RedirectToAction("Index", "SliderPartner");

@@ -414,6 +414,7 @@ namespace MireTec.Areas.Admin.Controllers
         #endregion
 
         #region Delete product image
+        [NonAction]
         public void DeleteProductImage(int productId)
         {
             var productImages = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId);
@@ -556,9 +557,10 @@ namespace MireTec.Areas.Admin.Controllers
                 url = string.Format("http://toolbarqueries.google.com/tbr?client=navclient-auto&features=Rank&ch={0}&q=info:{1}", ComputeHash(url), UrlEncode(url));
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 
-                StreamReader responseReader = new StreamReader((request.GetResponse()).GetResponseStream());
-                string respBody = responseReader.ReadToEnd();
-                responseReader.Close();
+                string respBody;
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader responseReader = new StreamReader(response.GetResponseStream()))
+                    respBody = responseReader.ReadToEnd();
 
                 string[] parts = respBody.Split(':');
                 if (parts.Length == 3)
