@@ -98,6 +98,8 @@ def test_post_refused_for_locked_unactivated_wrong_password_and_blank(site):
     other = "w" + uid() + ".com"
     assert "chỉ được phép đăng 1 bài" in post_item(site, site.session(), DomainName=other, Email=waiting, Password="matkhau2")
     assert len(products(site, domain)) == 1 and products(site, other) == []
+    # The login check behind the form is no action of its own.
+    assert site.get("/Domain/Customerlogin", params={"email": seed, "password": "matkhau2"}).status_code == 404
 
 
 def test_domain_format_and_already_posted_checks(site):

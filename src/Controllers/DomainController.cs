@@ -162,6 +162,7 @@ namespace MireTec.Controllers
         {
             return PartialView();
         }
+        [NonAction]
         public int Customerlogin(string email, string password)
         {
             var customer = new Customer();
