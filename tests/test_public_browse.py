@@ -115,9 +115,9 @@ def test_domains_directory_details_and_viewer_count(site):
     assert 'href="/ten-mien-dep-pb-ten-mien-y-%d"' % cat_y in d  # LeftDirectory
     page(site, "/ten-mien/zeta-pb-domain-%d" % pid)
     assert site.sql("SELECT Viewer FROM Product WHERE Id = ?", (pid,))[0][0] == 2
-    # An unknown id shows the site's error page, not the stack trace.
+    # An unknown id is not found, with neither the error page nor the stack trace.
     r = site.get("/ten-mien/khong-co-999999")
-    assert "Xin lỗi" in main(r.text) and "Exception" not in r.text
+    assert r.status_code == 404 and "Xin lỗi" not in r.text and "Exception" not in r.text
 
 
 def test_websites_directory_details_and_hot_list(site):
@@ -169,6 +169,7 @@ def test_classified_ads_by_category_and_all(site):
     d = main(page(site, "/tin-rao-vat/pb-rao-ban-xe-%d" % pid).text)
     assert "Tóm tắt Pb Rao Ban Xe" in d
     assert site.sql("SELECT Viewer FROM Product WHERE Id = ?", (pid,))[0][0] == 1
+    assert site.get("/tin-rao-vat/khong-co-999999").status_code == 404
 
 
 def test_domain_warehouse_pages_by_type(site):

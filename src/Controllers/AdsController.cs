@@ -65,6 +65,7 @@ namespace MireTec.Controllers
         public ActionResult Details(int Id)
         {
             Product product = unitOfWork.ProductRepository.GetProductByID(Id);
+            if (product == null) { return HttpNotFound(); }
             var u = unitOfWork.UserRepository.GetUsers().SingleOrDefault(c => c.Id == product.CreateBy);
                 // An unknown poster shows an empty name.
                 ViewBag.FullName = u==null?"":String.Format("{0} {1}", u.FirstName, u.LastName);

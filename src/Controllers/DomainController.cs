@@ -27,6 +27,7 @@ namespace MireTec.Controllers
         public ActionResult Details(int id)
         {
             var pro = unitOfWork.ProductRepository.GetProductByID(id);
+            if (pro == null) { return HttpNotFound(); }
             var user = unitOfWork.UserRepository.GetUsers().SingleOrDefault(c => c.Id == pro.CreateBy);
             string admin = user == null ? "" : $"{user.FirstName} {user.LastName}";
             ViewBag.FullName = admin;

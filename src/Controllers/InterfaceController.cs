@@ -24,6 +24,7 @@ namespace MireTec.Controllers
         public ActionResult InterfaceDetails(int interfaceId)
         {
             var product = unitOfWork.ProductRepository.GetProductByID(interfaceId);
+            if (product == null) { return HttpNotFound(); }
             // SingleOrDefault gives an empty author name when no user matches CreateBy, but throws
             // if two users share that id.
             var admin = unitOfWork.UserRepository.GetUsers().SingleOrDefault(c => c.Id == product.CreateBy);

@@ -57,6 +57,7 @@ namespace MireTec.Controllers
         {
 
             var Result = unitOfWork.NewsRepository.GetNewsByID(id);
+            if (Result == null) { return HttpNotFound(); }
             var resul1 = unitOfWork.NewsRepository.GetNews().Where(a => a.Id != id).OrderByDescending(a => a.Id).Take(5);
             return View(Result);
         }

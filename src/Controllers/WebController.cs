@@ -29,7 +29,7 @@ namespace MireTec.Controllers
         public ActionResult Details(int id)
         {
             var model = unitOfWork.ProductRepository.GetProductByID(id);
-            // Throws if model is null, i.e. no product has the given id.
+            if (model == null) { return HttpNotFound(); }
             User user = unitOfWork.UserRepository.GetUsers().SingleOrDefault(c => c.Id == model.CreateBy);
             string name = user == null ? "" : string.Format("{0} {1}", user.FirstName, user.LastName);
             ViewBag.FullName = name;
