@@ -18,8 +18,8 @@ namespace MireTec.Models
         public string link { get; set; }
         public string username { get; set; }
         /// <summary>
-        /// timezone is an int, so a fractional offset in the JSON would not fit.
+        /// timezone is a double, so a fractional offset in the JSON, such as 5.5, fits.
         /// </summary>
-        public int timezone { get; set; }
+        public double timezone { get; set; }
     }
 }
