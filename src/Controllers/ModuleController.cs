@@ -205,9 +205,10 @@ namespace MireTec.Controllers
                 // The checksum is computed on the raw URL, while the query uses the encoded form.
                 url = String.Format("http://toolbarqueries.google.com/tbr?client=navclient-auto&features=Rank&ch={0}&q=info:{1}", ComputeHash(url), UrlEncode(url));
                 HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create(url);
-                StreamReader stream = new StreamReader(req.GetResponse().GetResponseStream());
-                string response = stream.ReadToEnd();
-                stream.Close();
+                string response;
+                using (WebResponse res = req.GetResponse())
+                using (StreamReader stream = new StreamReader(res.GetResponseStream()))
+                    response = stream.ReadToEnd();
 
                 var responseArray = response.Split(':');
                 if (responseArray.Length == 3)

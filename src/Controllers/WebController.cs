@@ -179,9 +179,10 @@ namespace MireTec.Controllers
                   ComputeHash(url),
                   UrlEncode(url));
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
-                StreamReader sr = new StreamReader(req.GetResponse().GetResponseStream());
-                string response = sr.ReadToEnd();
-                sr.Close();
+                string response;
+                using (WebResponse res = req.GetResponse())
+                using (StreamReader sr = new StreamReader(res.GetResponseStream()))
+                    response = sr.ReadToEnd();
                 string[] rulez = response.Split(':');
                 if (rulez.Length == 3)
                     rank = int.Parse(rulez[2]);
