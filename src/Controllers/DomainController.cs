@@ -364,7 +364,7 @@ namespace MireTec.Controllers
                 if (checktype == (int)CheckStatus.UserNameOrPassWord)
                 {
                     TempData["error"] = "Email hoặc mật khẩu bạn nhập không đúng, vui lòng kiểm tra lại";
-                    var alertModal = new AlertModel() { result = true };
+                    var alertModal = new AlertModel() { result = false };
                     return Json(alertModal, JsonRequestBehavior.AllowGet);
                 }
 
