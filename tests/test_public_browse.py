@@ -39,10 +39,10 @@ def page(site, path, session=None):
     return r
 
 
-def top_page(site, pid, type_, size):
-    """The page of a TopType list (active, of one type, in Id order) that holds product pid."""
-    before = site.sql("SELECT COUNT(*) FROM Product WHERE Active = 1 AND TopType = 1 AND Type = ? AND IsDeleted = 0"
-                      " AND Id < ?", (type_, pid))[0][0]
+def top_page(site, pid, type_, size, flag="TopType"):
+    """The page of a TopType (or other flag) list (active, of one type, in Id order) that holds product pid."""
+    before = site.sql("SELECT COUNT(*) FROM Product WHERE Active = 1 AND %s = 1 AND Type = ? AND IsDeleted = 0"
+                      " AND Id < ?" % flag, (type_, pid))[0][0]
     return before // size + 1
 
 
@@ -85,14 +85,14 @@ def test_home_page_gathers_its_blocks_and_pages_the_newest_posts(site):
 
 def test_domains_directory_details_and_viewer_count(site):
     cat_x, cat_y = add_category(site, "Pb Ten Mien X"), add_category(site, "Pb Ten Mien Y")
-    pid = add_product(site, "Zeta Pb Domain", 1, cat_x, "zetapb.vn", TopType=1)
+    pid = add_product(site, "Zeta Pb Domain", 1, cat_x, "zetapb.vn", IsHot=1)
     add_product(site, "Alpha Pb Domain", 1, cat_x, "alphapb.vn")
     for i in range(20):
         add_product(site, "Pb page domain %02d" % i, 1, cat_y, "pbpage%02d.vn" % i)
 
     r = page(site, "/ten-mien-dep")
     assert 'href="/ten-mien-dep-pb-ten-mien-x-%d"' % cat_x in main_html(r.text)
-    hot = main(page(site, "/ten-mien-dep?pageIndex=%d" % top_page(site, pid, 1, 12)).text)
+    hot = main(page(site, "/ten-mien-dep?pageIndex=%d" % top_page(site, pid, 1, 12, "IsHot")).text)
     assert "Zeta Pb Domain" in hot.split("Tên miền nổi bật")[1]
 
     x = main(page(site, "/ten-mien-dep-pb-ten-mien-x-%d" % cat_x).text)

@@ -118,7 +118,7 @@ namespace MireTec.Controllers
             int _itemsPerPage = 12;
 
             PageModel model = new PageModel();
-            IEnumerable<Product> ListItems = unitOfWork.ProductRepository.GetProducts().Where(a => a.Active == true && a.Type == type && a.TopType == true).Take(100);
+            IEnumerable<Product> ListItems = unitOfWork.ProductRepository.GetProducts().Where(a => a.Active == true && a.Type == type && a.IsHot == true).Take(100);
 
             model.totalPage = Command.PageTotal(ListItems.Count(), _itemsPerPage);
 
