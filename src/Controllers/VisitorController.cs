@@ -24,12 +24,11 @@ namespace MireTec.Controllers
             model.Today = Listvisitor().Where(p => p.Time.Day == DateTime.Now.Day && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
             DateTime yesterday = DateTime.Now.AddDays(-1);
             model.Yesterday = Listvisitor().Where(p => p.Time.Date == yesterday.Date).ToList().Count;
-            // Week bounds are day-of-month numbers from getTimeNow, and the month must equal the
-            // current one, so days of this week that fall in another month are not counted.
-            model.Thisweek = Listvisitor().Where(p => p.Time.Day <= getTimeNow().LastDaythisWeek && p.Time.Day >= getTimeNow().FirstDaythisWeek && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
-            // Subtracting 7 can give zero or negative day numbers early in a month, which match
-            // nothing.
-            model.Lastweek = Listvisitor().Where(p =>  p.Time.Day <= (getTimeNow().LastDaythisWeek - 7) && p.Time.Day >= (getTimeNow().FirstDaythisWeek - 7) && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
+            // This week runs seven days from the date of its Monday, the day number getTimeNow gives,
+            // so days that fall in another month are counted too; last week is the seven days before.
+            DateTime monday = DateTime.Today.AddDays(getTimeNow().FirstDaythisWeek - DateTime.Now.Day);
+            model.Thisweek = Listvisitor().Where(p => p.Time >= monday && p.Time < monday.AddDays(7)).ToList().Count;
+            model.Lastweek = Listvisitor().Where(p => p.Time >= monday.AddDays(-7) && p.Time < monday).ToList().Count;
             model.Thismonth = Listvisitor().Where(p => p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
             // AddMonths(-1) carries the year back in January, so December of last year is used.
             DateTime lastMonth = DateTime.Now.AddMonths(-1);
