@@ -83,7 +83,7 @@ namespace MireTec.Controllers
            unitOfWork.NewsRepository.InsertNews(business);
            unitOfWork.NewsRepository.Save();
            TempData["success"] = "Đăng câu hỏi thành công, chúng tôi sẽ có đâu trả lời sớm nhất có thể";
-           return RedirectToAction("Index", new { id = 2});
+           return RedirectToAction("Index", new { name = MireTec.Extention.Strings.toFriendly(unitOfWork.NewsCategoryRepository.GetNewsCategoryByID(2).Name, 100) });
         }
 
         public ActionResult RenderNewsCat(int id)
