@@ -118,6 +118,9 @@ def test_domains_directory_details_and_viewer_count(site):
     # An unknown id is not found, with neither the error page nor the stack trace.
     r = site.get("/ten-mien/khong-co-999999")
     assert r.status_code == 404 and "Xin lỗi" not in r.text and "Exception" not in r.text
+    # An id that is no number fails the action's binding: the site's error page, no stack trace.
+    r = site.get("/Domain/Details?id=abc")
+    assert r.status_code == 500 and "Xin lỗi" in main(r.text) and "Exception" not in r.text
 
 
 def test_websites_directory_details_and_hot_list(site):
