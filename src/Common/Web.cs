@@ -12,11 +12,9 @@ namespace MireTec.Common
         /// </summary>
         public static string GetHTML(string URL)
         {
-            string getData = URL;
-
             try
             {
-                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(getData);
+                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(URL);
                 req.Credentials = CredentialCache.DefaultCredentials;
                 WebResponse ws = req.GetResponse();
 

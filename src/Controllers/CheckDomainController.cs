@@ -51,14 +51,14 @@ namespace MireTec.Controllers
             string domain = domainformclient + "." + content;
             // The full name is escaped so it can sit inside the query string.
             string encodedDomain = Uri.EscapeDataString(domain);
-            string resultstatus = String.Format("http://checkdomain.matbao.vn/?domain={0}&Type=1", encodedDomain);
-            string resultwhois = String.Format("http://checkdomain.matbao.vn/?domain={0}&Type=3", encodedDomain);
-            status = GetWebContent(resultstatus);
+            string statusUrl = String.Format("http://checkdomain.matbao.vn/?domain={0}&Type=1", encodedDomain);
+            string whoisUrl = String.Format("http://checkdomain.matbao.vn/?domain={0}&Type=3", encodedDomain);
+            status = GetWebContent(statusUrl);
             // The whois lookup runs only when the status reply is exactly "True"; any other reply,
             // including "false" from a failed request, leaves whois empty.
             if (status == "True")
             {
-                whois = GetWebContent(resultwhois);
+                whois = GetWebContent(whoisUrl);
             }
             CheckDomainModels checkdomain = new CheckDomainModels();
             checkdomain.status = status;
@@ -108,45 +108,45 @@ namespace MireTec.Controllers
             var interexpireddomain = new List<DomainWarehouse>();
             // Ordering by date then grouping by the short date string keeps groups newest first;
             // each group is then sorted by name.
-            var listDoWare = unitOfWork.DomainWarehouseRepository.GetDomains().Where(a => a.Type == 1).OrderByDescending(a => a.RegisterDate.Value.Date).GroupBy(a => a.RegisterDate.Value.ToShortDateString()).ToList();
-            foreach (var i in listDoWare)
+            var registeredGroups = unitOfWork.DomainWarehouseRepository.GetDomains().Where(a => a.Type == 1).OrderByDescending(a => a.RegisterDate.Value.Date).GroupBy(a => a.RegisterDate.Value.ToShortDateString()).ToList();
+            foreach (var group in registeredGroups)
             {
-                var model = new List<DomainWarehouse>();
-                for (int j = 0; j < i.ToList().Count(); j++)
+                var domains = new List<DomainWarehouse>();
+                for (int j = 0; j < group.ToList().Count(); j++)
                 {
-                    model.Add(i.ToList()[j]);
+                    domains.Add(group.ToList()[j]);
                 }
-                List<DomainWarehouse> lstWare = model.OrderBy(a => a.DomainName).ToList();
-                registerdomain.AddRange(lstWare);
+                List<DomainWarehouse> sortedDomains = domains.OrderBy(a => a.DomainName).ToList();
+                registerdomain.AddRange(sortedDomains);
             }
 
 
             // Type 2 rows are ordered and grouped by ExpiredDate, so each needs an ExpiredDate
             // value.
-            var listDoWare1 = unitOfWork.DomainWarehouseRepository.GetDomains().Where(a => a.Type == 2).OrderByDescending(a => a.ExpiredDate.Value.Date).GroupBy(a => a.ExpiredDate.Value.ToShortDateString()).ToList();
-            foreach (var group in listDoWare1)
+            var expiredGroups = unitOfWork.DomainWarehouseRepository.GetDomains().Where(a => a.Type == 2).OrderByDescending(a => a.ExpiredDate.Value.Date).GroupBy(a => a.ExpiredDate.Value.ToShortDateString()).ToList();
+            foreach (var group in expiredGroups)
             {
-                var model1 = new List<DomainWarehouse>();
+                var domains = new List<DomainWarehouse>();
                 for (int j = 0; j < group.ToList().Count(); j++)
                 {
-                    model1.Add(group.ToList()[j]);
+                    domains.Add(group.ToList()[j]);
                 }
-                List<DomainWarehouse> lstWare1 = model1.OrderBy(a => a.DomainName).ToList();
-                expireddomain.AddRange(lstWare1);
+                List<DomainWarehouse> sortedDomains = domains.OrderBy(a => a.DomainName).ToList();
+                expireddomain.AddRange(sortedDomains);
             }
 
 
             // Type 3 is handled the same way as type 2, by ExpiredDate.
-            var listDoWare2 = unitOfWork.DomainWarehouseRepository.GetDomains().Where(a => a.Type == 3).OrderByDescending(a => a.ExpiredDate.Value.Date).GroupBy(a => a.ExpiredDate.Value.ToShortDateString()).ToList();
-            foreach (var group in listDoWare2)
+            var interExpiredGroups = unitOfWork.DomainWarehouseRepository.GetDomains().Where(a => a.Type == 3).OrderByDescending(a => a.ExpiredDate.Value.Date).GroupBy(a => a.ExpiredDate.Value.ToShortDateString()).ToList();
+            foreach (var group in interExpiredGroups)
             {
-                var model1 = new List<DomainWarehouse>();
+                var domains = new List<DomainWarehouse>();
                 for (int j = 0; j < group.ToList().Count(); j++)
                 {
-                    model1.Add(group.ToList()[j]);
+                    domains.Add(group.ToList()[j]);
                 }
-                List<DomainWarehouse> lstWare1 = model1.OrderBy(a => a.DomainName).ToList();
-                interexpireddomain.AddRange(lstWare1);
+                List<DomainWarehouse> sortedDomains = domains.OrderBy(a => a.DomainName).ToList();
+                interexpireddomain.AddRange(sortedDomains);
             }
 
 
@@ -171,18 +171,18 @@ namespace MireTec.Controllers
             var registerdomain = new List<DomainWarehouse>();
             // Type 1 is ordered and grouped by RegisterDate; any other type is grouped by
             // ExpiredDate, so its rows need an ExpiredDate value or .Value throws.
-            var listDoWare = type == 1 ? unitOfWork.DomainWarehouseRepository.GetDomains().Where(a => a.Type == type).OrderByDescending(a => a.RegisterDate.Value.Date).GroupBy(a => a.RegisterDate.Value.ToShortDateString()).ToList() : unitOfWork.DomainWarehouseRepository.GetDomains().Where(a => a.Type == type).OrderByDescending(a => type == 2 || type == 3 ? a.ExpiredDate.Value.Date : a.RegisterDate.Value.Date).GroupBy(a => a.ExpiredDate.Value.ToShortDateString()).ToList();
+            var groups = type == 1 ? unitOfWork.DomainWarehouseRepository.GetDomains().Where(a => a.Type == type).OrderByDescending(a => a.RegisterDate.Value.Date).GroupBy(a => a.RegisterDate.Value.ToShortDateString()).ToList() : unitOfWork.DomainWarehouseRepository.GetDomains().Where(a => a.Type == type).OrderByDescending(a => type == 2 || type == 3 ? a.ExpiredDate.Value.Date : a.RegisterDate.Value.Date).GroupBy(a => a.ExpiredDate.Value.ToShortDateString()).ToList();
             // Groups arrive newest date first; each group is sorted by DomainName before
             // appending, so the list runs by date descending, then name.
-            foreach (var i in listDoWare)
+            foreach (var group in groups)
             {
-                List<DomainWarehouse> model1 = new List<DomainWarehouse>();
-                for (int j = 0; j < i.ToList().Count(); j++)
+                List<DomainWarehouse> domains = new List<DomainWarehouse>();
+                for (int j = 0; j < group.ToList().Count(); j++)
                 {
-                    model1.Add(i.ToList()[j]);
+                    domains.Add(group.ToList()[j]);
                 }
-                List<DomainWarehouse> lstWare = model1.OrderBy(a => a.DomainName).ToList();
-                registerdomain.AddRange(lstWare);
+                List<DomainWarehouse> sortedDomains = domains.OrderBy(a => a.DomainName).ToList();
+                registerdomain.AddRange(sortedDomains);
             }
 
             // The page total counts every row of the type, worked out before the list is cut to
@@ -192,7 +192,7 @@ namespace MireTec.Controllers
             {
                 // Skip uses the zero-based page, e.g. pageIndex 3 skips 70 rows and takes the next
                 // 35.
-                registerdomain = registerdomain.Skip(pageSize * (int)page).Take(pageSize).ToList();
+                registerdomain = registerdomain.Skip(pageSize * page).Take(pageSize).ToList();
             }
             else
             {

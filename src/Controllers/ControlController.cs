@@ -23,8 +23,7 @@ namespace MireTec.Controllers
         public PartialViewResult Footer()
         {
             // Footer text is the Value of the module with id 2, read directly from the result.
-            var module = unitOfWork.ModuleRepository.GetModuleByID(2).Value;
-            ViewBag.FooterInfo = module;
+            ViewBag.FooterInfo = unitOfWork.ModuleRepository.GetModuleByID(2).Value;
             return PartialView();
         }
     }

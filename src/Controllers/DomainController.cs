@@ -29,8 +29,7 @@ namespace MireTec.Controllers
             var pro = unitOfWork.ProductRepository.GetProductByID(id);
             if (pro == null) { return HttpNotFound(); }
             var user = unitOfWork.UserRepository.GetUsers().SingleOrDefault(c => c.Id == pro.CreateBy);
-            string admin = user == null ? "" : $"{user.FirstName} {user.LastName}";
-            ViewBag.FullName = admin;
+            ViewBag.FullName = user == null ? "" : $"{user.FirstName} {user.LastName}";
             ViewBag.cateProductHot = unitOfWork.ProductRepository.GetProducts().Where(a => a.IdCategory == pro.IdCategory && a.Type == type && a.IsHot == true && a.Id != pro.Id).Take(4);
             ViewBag.cateProduct = unitOfWork.ProductRepository.GetProducts().Where(a => a.IdCategory == pro.IdCategory && a.Type == type && a.Id != pro.Id).Take(25);
             pro.Viewer = pro.Viewer + 1;
@@ -49,8 +48,7 @@ namespace MireTec.Controllers
 
             PageModel model = new PageModel();
             List<Product> ListItems = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type && a.IdCategory == catid)
-                                                          .OrderByDescending(a => a.Id).ToList()
-                                                          .ToList();
+                                                          .OrderByDescending(a => a.Id).ToList();
 
             if (!string.IsNullOrEmpty(firstchar))
             {
@@ -177,7 +175,7 @@ namespace MireTec.Controllers
                                                       c.ProviderUserId == customer.ProviderUserId &&
                                                       c.Active == true);
                 if (exits)
-                    return 5;
+                    return (int)CheckStatus.HaveLogout;
 
             }
             else
@@ -185,7 +183,7 @@ namespace MireTec.Controllers
                 // kiểm tra trống email và password
                 if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty(password))
                 {
-                    return 6;
+                    return (int)CheckStatus.Blank;
                 }
                 customer = unitOfWork.CustomerRepository.GetCustomers().SingleOrDefault(p => p.Email == email.Trim());
                 // kiểm tra email mật khẩu
@@ -193,13 +191,13 @@ namespace MireTec.Controllers
                 {
                     if (customer.Provider != null && customer.ProviderUserId != null && customer.Password == null)
                     {
-                        return 4;
+                        return (int)CheckStatus.UserNameOrPassWord;
                     }
                    
                     string MKMaHoa = Command.EncryptString(password);
                     if (MKMaHoa != customer.Password)
                     {
-                        return 4;
+                        return (int)CheckStatus.UserNameOrPassWord;
                     }
                 }
             }
@@ -207,19 +205,19 @@ namespace MireTec.Controllers
             {
                 if (customer.Active == true && customer.DateJoin != null)
                 {
-                    return 2;
+                    return (int)CheckStatus.HaveLogin;
                 }
                 if (customer.Active == false && customer.DateJoin != null)
                 {
-                    return 3;
+                    return (int)CheckStatus.BlankAccount;
                 }
 
                 if (customer.Active == false && customer.DateJoin == null)
                 {
-                    return 1;
+                    return (int)CheckStatus.NewPost;
                 }
             }
-            return 0;
+            return (int)CheckStatus.NoUser;
         }
         public ActionResult CustomerAddDomain()
         {

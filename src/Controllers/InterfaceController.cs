@@ -28,8 +28,7 @@ namespace MireTec.Controllers
             // SingleOrDefault gives an empty author name when no user matches CreateBy, but throws
             // if two users share that id.
             var admin = unitOfWork.UserRepository.GetUsers().SingleOrDefault(c => c.Id == product.CreateBy);
-            string createBy = (admin == null ? "" : string.Format("{0} {1}", admin.FirstName, admin.LastName));
-            ViewBag.FullName = createBy;
+            ViewBag.FullName = admin == null ? "" : string.Format("{0} {1}", admin.FirstName, admin.LastName);
             // Related items share the category and type of the shown product, exclude it, and are
             // capped at 20.
             ViewBag.cateproduct = unitOfWork.ProductRepository.GetProducts().Where(a => a.IdCategory == product.IdCategory && a.Type == type && a.Id != interfaceId).Take(20);
@@ -70,7 +69,7 @@ namespace MireTec.Controllers
 
         public PartialViewResult LeftDirectory()
         {
-            var cates = unitOfWork.CategoryRepository.GetCategories().Where(c => (Boolean)(c.Active ?? false) == true).OrderBy(c=>c.Sort);
+            var cates = unitOfWork.CategoryRepository.GetCategories().Where(c => (c.Active ?? false) == true).OrderBy(c=>c.Sort);
             return PartialView(cates);
         }
 

@@ -100,22 +100,22 @@ namespace MireTec.Controllers
 
         public ActionResult Footer()
         {
-            Module resultquestion = unitOfWork.ModuleRepository.GetModuleByID(2);
-            Module resultabout = unitOfWork.ModuleRepository.GetModuleByID(3);
+            Module contact = unitOfWork.ModuleRepository.GetModuleByID(2);
+            Module about = unitOfWork.ModuleRepository.GetModuleByID(3);
 
-            var resultblog = unitOfWork.NewsRepository.GetNews().Where(a => a.NewsCategory.IdParent == 3 || a.IdCategory == 3).Take(6);
-            var result1 = unitOfWork.NewsCategoryRepository.GetNewsCategories().Where(a => a.IdParent == 1).Take(6);
-            var result2 = unitOfWork.NewsRepository.GetNews().Where(a => a.NewsCategory.IdParent == 2 || a.IdCategory == 2).Take(6);
+            var blogNews = unitOfWork.NewsRepository.GetNews().Where(a => a.NewsCategory.IdParent == 3 || a.IdCategory == 3).Take(6);
+            var newsCategories = unitOfWork.NewsCategoryRepository.GetNewsCategories().Where(a => a.IdParent == 1).Take(6);
+            var questions = unitOfWork.NewsRepository.GetNews().Where(a => a.NewsCategory.IdParent == 2 || a.IdCategory == 2).Take(6);
            
             // The ViewBag keys do not match their contents: result2 holds the module with ID 3,
             // resultabout holds the news under category 3, resultblog holds the subcategories of
             // 1, and resultquestion holds the news under category 2. The view reads them by these
             // keys.
-            ViewBag.result2 = resultabout;
-            ViewBag.resultabout = resultblog;
-            ViewBag.resultblog = result1;
-            ViewBag.resultquestion = result2;
-            return View(resultquestion);
+            ViewBag.result2 = about;
+            ViewBag.resultabout = blogNews;
+            ViewBag.resultblog = newsCategories;
+            ViewBag.resultquestion = questions;
+            return View(contact);
         }
 
 

@@ -58,7 +58,6 @@ namespace MireTec.Controllers
 
             var Result = unitOfWork.NewsRepository.GetNewsByID(id);
             if (Result == null) { return HttpNotFound(); }
-            var resul1 = unitOfWork.NewsRepository.GetNews().Where(a => a.Id != id).OrderByDescending(a => a.Id).Take(5);
             return View(Result);
         }
 
@@ -74,13 +73,13 @@ namespace MireTec.Controllers
         [HttpPost]
         public ActionResult AddQuestion(string Name )
         {
-           var business = new News();
+           var question = new News();
            // Questions are stored under category 2, the same category the footer reads its
            // question list from. Active is not set here, so it keeps the entity's default.
-           business.IdCategory = 2;        
-           business.Name=Name;
-           business.DateCreate = DateTime.Now;
-           unitOfWork.NewsRepository.InsertNews(business);
+           question.IdCategory = 2;        
+           question.Name=Name;
+           question.DateCreate = DateTime.Now;
+           unitOfWork.NewsRepository.InsertNews(question);
            unitOfWork.NewsRepository.Save();
            TempData["success"] = "Đăng câu hỏi thành công, chúng tôi sẽ có đâu trả lời sớm nhất có thể";
            return RedirectToAction("Index", new { name = MireTec.Extention.Strings.toFriendly(unitOfWork.NewsCategoryRepository.GetNewsCategoryByID(2).Name, 100) });

@@ -40,12 +40,11 @@ namespace MireTec.Controllers
         {
             // Rows with no time are given the current time, so they count as today, this week and
             // this month.
-            var list = unitOfWork.VisitorRepository.GetVisitors().Select(p => new VisitorModel
+            return unitOfWork.VisitorRepository.GetVisitors().Select(p => new VisitorModel
             {
                 Id = p.Id,
                 Time = p.Time ?? DateTime .Now
             }).ToList();
-            return list;
             
         }
         /// <summary>

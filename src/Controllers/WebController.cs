@@ -31,8 +31,7 @@ namespace MireTec.Controllers
             var model = unitOfWork.ProductRepository.GetProductByID(id);
             if (model == null) { return HttpNotFound(); }
             User user = unitOfWork.UserRepository.GetUsers().SingleOrDefault(c => c.Id == model.CreateBy);
-            string name = user == null ? "" : string.Format("{0} {1}", user.FirstName, user.LastName);
-            ViewBag.FullName = name;
+            ViewBag.FullName = user == null ? "" : string.Format("{0} {1}", user.FirstName, user.LastName);
 
             // Related lists exclude the product being shown; up to 4 hot items and 15 of the same
             // category.
@@ -92,7 +91,7 @@ namespace MireTec.Controllers
         public PartialViewResult HotWeb(int? pageIndex)
         {
            
-            int index1 = (pageIndex ?? 1) - 1;
+            int index = (pageIndex ?? 1) - 1;
             int pageSize = 8;
             PageModel page = new PageModel();
             // The hot list is capped at 100 items before paging, so totalPage never covers more
@@ -100,16 +99,16 @@ namespace MireTec.Controllers
             var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Active == true && a.Type == type && a.TopType == true).Take(100);
             page.totalPage = Command.PageTotal(products.Count(), pageSize);
             // No index and page 1 both show the first page.
-            if (!pageIndex.HasValue || index1 == 0)
+            if (!pageIndex.HasValue || index == 0)
             {
                 products = products.Take(pageSize).ToList();
             }
             else
             {
-                 products = products.Skip(pageSize * index1).Take(pageSize).ToList();
+                 products = products.Skip(pageSize * index).Take(pageSize).ToList();
             }
             page.productI = products;
-            page.pageIndex = index1;
+            page.pageIndex = index;
             return PartialView(page);
         }
         public ActionResult PageRankGoogle(string domain)
@@ -183,9 +182,9 @@ namespace MireTec.Controllers
                 using (WebResponse res = req.GetResponse())
                 using (StreamReader sr = new StreamReader(res.GetResponseStream()))
                     response = sr.ReadToEnd();
-                string[] rulez = response.Split(':');
-                if (rulez.Length == 3)
-                    rank = int.Parse(rulez[2]);
+                string[] responseArray = response.Split(':');
+                if (responseArray.Length == 3)
+                    rank = int.Parse(responseArray[2]);
             }
             catch (Exception) { }
             return rank;
