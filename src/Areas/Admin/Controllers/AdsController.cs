@@ -95,7 +95,7 @@ namespace MireTec.Areas.Admin.Controllers
                         productImage.DateUpdate = DateTime.Now;
 
                         unitOfWork.ProductImageRepository.InsertProductImage(productImage);
-                        unitOfWork.ProductTypeRepository.Save();
+                        unitOfWork.ProductImageRepository.Save();
                     }
                 }
                 catch (Exception ex) { throw ex; }
@@ -110,11 +110,11 @@ namespace MireTec.Areas.Admin.Controllers
             var product = unitOfWork.ProductRepository.GetProductByID(id);
             
             if (product == null) { return HttpNotFound(); }
-            var categoryComparer = unitOfWork.CategoryRepository.GetCategories();
+            var categories = unitOfWork.CategoryRepository.GetCategories();
 		    var productImage = unitOfWork.ProductImageRepository.GetProductImagesByProductId(id).SingleOrDefault();
 
             ViewBag.ProductImage = productImage;
-            ViewBag.Categories = categoryComparer;
+            ViewBag.Categories = categories;
 
             return View(product);
         }

@@ -54,15 +54,15 @@ namespace MireTec.Areas.Admin.Controllers
                 value = c.Id,
                 text = c.Name
             });
-            var fruits = new object[data.Count()];
+            var typeOptions = new object[data.Count()];
             int i = 0;
             foreach(var item in data)
             {
-                fruits[i] = new { value = item.value, text = item.text };
+                typeOptions[i] = new { value = item.value, text = item.text };
                 i++;
             }
 
-            return Json(fruits, JsonRequestBehavior.AllowGet);
+            return Json(typeOptions, JsonRequestBehavior.AllowGet);
         }
 
         [HttpPost]

@@ -75,7 +75,7 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 // Toggles activation; a null Active counts as inactive and becomes true. The join
                 // date is left unchanged.
-                customer.Active = customer.Active == null ? (bool?) true : (bool)!customer.Active;
+                customer.Active = customer.Active == null ? true : !customer.Active;
                 unitOfWork.CustomerRepository.UpdateCustomer(customer);
                 unitOfWork.CustomerRepository.Save();
                

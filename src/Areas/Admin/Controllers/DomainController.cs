@@ -136,7 +136,6 @@ namespace MireTec.Areas.Admin.Controllers
                 dm.IsHot = form["IsHot"] == "on" ? true : false;
                 dm.IsActive = form["Active"] == "on" ? true : false;
                 #region Domain Type
-                var dateRegister = form["RegisterDate"];
                 if (form["RegisterDate"] != "")
                 {
                     dm.RegisterDate = DateTime.Parse(form["RegisterDate"]);
@@ -316,7 +315,7 @@ namespace MireTec.Areas.Admin.Controllers
                         dmImage.DateCreate = DateTime.Now;
                         dmImage.DateUpdate = DateTime.Now;
                         unitOfWork.ProductImageRepository.InsertProductImage(dmImage);
-                        unitOfWork.ProductTypeRepository.Save();
+                        unitOfWork.ProductImageRepository.Save();
                     }
                     #endregion
                 }
@@ -450,10 +449,10 @@ namespace MireTec.Areas.Admin.Controllers
         [HttpPost]
         public ActionResult IsView(bool isView)
         {
-            var getProduct = unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && !(p.IdCustomer == null && p.CreateBy == 1) && (p.IsView == null || p.IsView == false));
-            if (getProduct.ToList().Count > 0)
+            var unviewedProducts = unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && !(p.IdCustomer == null && p.CreateBy == 1) && (p.IsView == null || p.IsView == false));
+            if (unviewedProducts.ToList().Count > 0)
             {
-                foreach (var p in getProduct.ToList())
+                foreach (var p in unviewedProducts.ToList())
                 {
                     p.IsView = true;
                     unitOfWork.ProductRepository.UpdateProduct(p);
@@ -464,8 +463,7 @@ namespace MireTec.Areas.Admin.Controllers
             result.result = true;
             result.alert = "Đã xem";
             result.html = "<label class='label label-success'>" + result.alert + "</label>";
-            var jsonResult = Json(result, JsonRequestBehavior.AllowGet);
-            return jsonResult;
+            return Json(result, JsonRequestBehavior.AllowGet);
         }
 
         [HttpPost]
@@ -617,11 +615,11 @@ namespace MireTec.Areas.Admin.Controllers
             var typeFilter = Request["sSearch_2"] != "" ? Convert.ToInt32(Request["sSearch_2"]) : -1;
             var allDomainOther = typeFilter == -1 ? unitOfWork.DomainWarehouseRepository.GetDomains().OrderByDescending(p => p.DateCreate) :
                                 unitOfWork.DomainWarehouseRepository.GetDomains().Where(p => p.Type == typeFilter).OrderByDescending(p => p.DateCreate);
-            IEnumerable<DomainWarehouse> filteredContacts = null;
+            IEnumerable<DomainWarehouse> filteredDomains = null;
             #region Search
             if (!string.IsNullOrEmpty(param.sSearch))
             {
-                filteredContacts = allDomainOther
+                filteredDomains = allDomainOther
                     .OrderByDescending(c => c.DateCreate)
                    .Where(c => (
                                   c.DomainName.ToLower().Contains(param.sSearch.ToLower())
@@ -631,7 +629,7 @@ namespace MireTec.Areas.Admin.Controllers
             }
             else
             {
-                filteredContacts = allDomainOther;
+                filteredDomains = allDomainOther;
             }
             #endregion
             #region Sort
@@ -641,10 +639,10 @@ namespace MireTec.Areas.Admin.Controllers
                                                               c.DateCreate.Value.ToString("dd/MM/yyyy"));
             var sortDirection = Request["sSortDir_0"];
             if (sortColumnIndex == 1 || sortColumnIndex == 2) {
-                filteredContacts = sortDirection == "asc" ? filteredContacts.OrderBy(orderingFunction) : filteredContacts.OrderByDescending(orderingFunction);
+                filteredDomains = sortDirection == "asc" ? filteredDomains.OrderBy(orderingFunction) : filteredDomains.OrderByDescending(orderingFunction);
             }
             #endregion
-            var displayedOther = filteredContacts
+            var displayedOther = filteredDomains
                                 .Skip(param.iDisplayStart)
                                 .Take(param.iDisplayLength);
             var result = from c in displayedOther
@@ -664,7 +662,7 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 sEcho = param.sEcho,
                 iTotalRecords = allDomainOther.ToList().Count(),
-                iTotalDisplayRecords = filteredContacts.ToList().Count(),
+                iTotalDisplayRecords = filteredDomains.ToList().Count(),
                 aaData = result
             }, JsonRequestBehavior.AllowGet);
         }
@@ -747,8 +745,7 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 return HttpNotFound();
             }
-            var path = string.Empty;
-            path = Server.MapPath("~/Images/otherdomain/" + dm.Image);
+            var path = Server.MapPath("~/Images/otherdomain/" + dm.Image);
             Command.DeleteFile(path);
             path = Server.MapPath("~/Images/otherdomain/thumb/" + dm.Image);
             Command.DeleteFile(path);
@@ -770,7 +767,7 @@ namespace MireTec.Areas.Admin.Controllers
                 return HttpNotFound();
             }
             unitOfWork.DomainWarehouseRepository.DeleteDomain(id);
-            unitOfWork.CategoryRepository.Save();
+            unitOfWork.DomainWarehouseRepository.Save();
             result.result = true;
             result.alert = "Thành công";
             return Json(result, JsonRequestBehavior.AllowGet);
@@ -791,7 +788,7 @@ namespace MireTec.Areas.Admin.Controllers
                         return HttpNotFound();
                     }
                     unitOfWork.DomainWarehouseRepository.DeleteDomain(int.Parse(itemId));
-                    unitOfWork.CategoryRepository.Save();
+                    unitOfWork.DomainWarehouseRepository.Save();
                 }
             }
             result.result = true;

@@ -141,7 +141,7 @@ namespace MireTec.Areas.Admin.Controllers
                         productImage.DateCreate = DateTime.Now;
                         productImage.DateUpdate = DateTime.Now;
                         unitOfWork.ProductImageRepository.InsertProductImage(productImage);
-                        unitOfWork.ProductTypeRepository.Save();
+                        unitOfWork.ProductImageRepository.Save();
 
                     }
                 }
@@ -197,7 +197,7 @@ namespace MireTec.Areas.Admin.Controllers
                 int Id = int.Parse(form["Id"]);
 
                 Product product = unitOfWork.ProductRepository.GetProductByID(Id);
-                product.Name = form["Name"]; //Tên website
+                product.Name = form["Name"]; //Tên giao diện
                 product.Price = string.IsNullOrEmpty(form["Price"]) ? 0 : double.Parse(form["Price"].Split('.')[0].Replace(",", ""));
                 product.Summary = form["Summary"];
                 product.Description = form["Description"];

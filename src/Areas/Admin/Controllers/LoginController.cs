@@ -73,8 +73,6 @@ namespace MireTec.Areas.Admin.Controllers
                 {
                     if (data.IsActive == true)
                     {
-                        //Decrypt password 
-                        var passForMail = Command.DecryptString(data.Password);
                         Session.Clear();
                         //Save Info User in Session
                         Session["User"] = data;
@@ -84,7 +82,7 @@ namespace MireTec.Areas.Admin.Controllers
                         //Save Online Status
                         entity.OnlineAt = DateTime.Now;
                         entity.LastOnlineAt = DateTime.Now;
-                        entity.UserState = 1;
+                        entity.UserState = (int)UserStateConstants.online;
                         unitOfWork.UserRepository.UpdateUser(entity);
                         unitOfWork.UserRepository.Save();
                         //Get all list Menu by roleid
@@ -109,7 +107,7 @@ namespace MireTec.Areas.Admin.Controllers
                 var user = (UserModel)Session["User"];
                 var entity = unitOfWork.UserRepository.GetUserByID(user.Id);
                 entity.LastOnlineAt = DateTime.Now;
-                entity.UserState = 0;
+                entity.UserState = (int)UserStateConstants.offline;
                 unitOfWork.UserRepository.UpdateUser(entity);
                 unitOfWork.UserRepository.Save();
             }
@@ -194,9 +192,9 @@ namespace MireTec.Areas.Admin.Controllers
         private void ApplyCulture()
         {
             string language = "vi-VN";
-            HttpCookie _cultureCookie = Request.Cookies["MireTec_culture"];
-            if (_cultureCookie != null)
-                language = _cultureCookie.Value;
+            HttpCookie cultureCookie = Request.Cookies["MireTec_culture"];
+            if (cultureCookie != null)
+                language = cultureCookie.Value;
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(language);
             Thread.CurrentThread.CurrentUICulture = Thread.CurrentThread.CurrentCulture;
         }

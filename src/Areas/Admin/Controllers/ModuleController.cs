@@ -116,8 +116,8 @@ namespace MireTec.Areas.Admin.Controllers
         public ActionResult Footer()
         {
             var module = unitOfWork.ModuleRepository.GetModuleByID(2);
-            var result = unitOfWork.ModuleRepository.GetModuleByID(3);
-            ViewBag.result2 = result;
+            var secondModule = unitOfWork.ModuleRepository.GetModuleByID(3);
+            ViewBag.result2 = secondModule;
             return View(module);
         }
 
@@ -128,11 +128,11 @@ namespace MireTec.Areas.Admin.Controllers
             var module = unitOfWork.ModuleRepository.GetModuleByID(2);
             module.Name = collection["Name1"];
             module.Value = collection["Value1"];
-            var result = unitOfWork.ModuleRepository.GetModuleByID(3);
-            result.Name = collection["Name2"];
-            result.Value = collection["Value2"];
+            var secondModule = unitOfWork.ModuleRepository.GetModuleByID(3);
+            secondModule.Name = collection["Name2"];
+            secondModule.Value = collection["Value2"];
             unitOfWork.ModuleRepository.UpdateModule(module);
-            unitOfWork.ModuleRepository.UpdateModule(result);
+            unitOfWork.ModuleRepository.UpdateModule(secondModule);
             unitOfWork.ModuleRepository.Save();
             return RedirectToAction("Index", "Home");
 

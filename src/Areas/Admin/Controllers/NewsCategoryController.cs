@@ -69,13 +69,13 @@ namespace MireTec.Areas.Admin.Controllers
             dv.Name = name;
             // Comparing to a null IdParent counts top-level categories, so "-1" from the form
             // means top level.
-            var MaxSort = from sortitem in unitOfWork.NewsCategoryRepository.GetNewsCategories()
+            var siblings = from sortitem in unitOfWork.NewsCategoryRepository.GetNewsCategories()
                           where sortitem.IdParent == dv.IdParent
                           select sortitem;
 
             // Appends at the end of the sibling group. With three siblings the new one gets 4.
             // Gaps left by deletes can make this repeat an existing Sort value.
-            dv.Sort = MaxSort.Count() + 1;
+            dv.Sort = siblings.Count() + 1;
             dv.Active = true;
             dv.DateCreate = System.DateTime.Now;
             unitOfWork.NewsCategoryRepository.InsertNewsCategory(dv);
@@ -126,10 +126,10 @@ namespace MireTec.Areas.Admin.Controllers
             var check = unitOfWork.NewsCategoryRepository.GetNewsCategories().Any(c => c.Name.ToLower() == value.ToLower() && c.Id != pk);
             if (check == true)
             {
-                AlertModel a1 = new AlertModel();
-                a1.result = false;
-                a1.alert = "Danh mục này đã tồn tại!";
-                return Json(a1, JsonRequestBehavior.AllowGet);
+                AlertModel alert = new AlertModel();
+                alert.result = false;
+                alert.alert = "Danh mục này đã tồn tại!";
+                return Json(alert, JsonRequestBehavior.AllowGet);
             }
             else
             {
@@ -138,10 +138,10 @@ namespace MireTec.Areas.Admin.Controllers
                 item.DateUpdate = System.DateTime.Now;
                 unitOfWork.NewsCategoryRepository.UpdateNewsCategory(item);
                 unitOfWork.NewsCategoryRepository.Save();
-                AlertModel a = new AlertModel();
-                a.result = true;
-                a.alert = "Cập nhật thành công!";
-                return Json(a, JsonRequestBehavior.AllowGet);
+                AlertModel alert = new AlertModel();
+                alert.result = true;
+                alert.alert = "Cập nhật thành công!";
+                return Json(alert, JsonRequestBehavior.AllowGet);
             }
 
 

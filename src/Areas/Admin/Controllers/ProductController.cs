@@ -93,7 +93,7 @@ namespace MireTec.Areas.Admin.Controllers
 
             string farming = form["VungTrong"];
 
-            string humility = form["DoAm"];
+            string humidity = form["DoAm"];
 
             string rate = form["TiLeTam"];
 
@@ -122,7 +122,7 @@ namespace MireTec.Areas.Admin.Controllers
             // The quality details are packed into Description as eight pipe-separated fields in a
             // fixed order, and ProductInformation reads them back on edit. A field containing "|"
             // shifts the later fields. Example: "IR50404|Mekong|14%|5%|50kg|Yes|12000|Long grain".
-            product.Description = String.Format("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}", variety, farming, humility, rate, package, pictureBreak, price, specical);
+            product.Description = String.Format("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}", variety, farming, humidity, rate, package, pictureBreak, price, specical);
 
             product.DateCreate = DateTime.Now;
 
@@ -173,7 +173,7 @@ namespace MireTec.Areas.Admin.Controllers
 
                 string farming = form["VungTrong"];
 
-                string humility = form["DoAm"];
+                string humidity = form["DoAm"];
 
                 string rate = form["TiLeTam"];
 
@@ -190,7 +190,7 @@ namespace MireTec.Areas.Admin.Controllers
                 product.Type = int.Parse(form["ProductType"]);
                 // Must keep the same field order as Create, or existing products display their
                 // details in the wrong fields.
-                product.Description = String.Format("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}", variety, farming, humility, rate, package, pictureBreak, price, specical);
+                product.Description = String.Format("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}", variety, farming, humidity, rate, package, pictureBreak, price, specical);
 
                 product.DateUpdate = DateTime.Now;
 

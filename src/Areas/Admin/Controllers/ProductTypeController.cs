@@ -52,9 +52,9 @@ namespace MireTec.Areas.Admin.Controllers
         {
             string name = form["name"];
             string value = form["value"];
-            int productType = int.Parse(form["pk"]);
+            int productTypeId = int.Parse(form["pk"]);
 
-            ProductType type = unitOfWork.ProductTypeRepository.GetProductTypeById(productType);
+            ProductType type = unitOfWork.ProductTypeRepository.GetProductTypeById(productTypeId);
             if (type == null)
             {
                 return Json(false);

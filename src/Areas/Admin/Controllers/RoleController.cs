@@ -155,8 +155,7 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 throw ex;
             }
-            String treeview = GetTreeView(items);
-            return treeview;
+            return GetTreeView(items);
         }
 
         private String GetAssignedFunction(int roleId)
@@ -175,8 +174,7 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 throw ex;
             }
-            String treeview = GetTreeView(items);
-            return treeview;
+            return GetTreeView(items);
         }
 
         /// <summary>
@@ -199,8 +197,7 @@ namespace MireTec.Areas.Admin.Controllers
                 root.ModuleMenu = new ModuleMenuNode();
                 foreach (ModuleMenuNode item in items)
                 {
-                    // Every menu is added straight under the root; any deeper nesting comes from
-                    // SimpleTree itself.
+                    // Every menu is added straight under the root, so every menu node has depth 1.
                     root.Children.Add(item);
                 }
 
@@ -277,10 +274,10 @@ namespace MireTec.Areas.Admin.Controllers
                 if (listError.Count > 0)
                     return Json(listError);
                 UserModel user = (UserModel)Session["User"];
-                var role = int.Parse(roleid);
+                var parsedRoleId = int.Parse(roleid);
                 // Existing links are cleared and rebuilt from funcids; nothing is written until
                 // Save, so an early return or an exception leaves the stored links as they were.
-                unitOfWork.RoleMenuRepository.DeleteRoleMenuByRole(role);
+                unitOfWork.RoleMenuRepository.DeleteRoleMenuByRole(parsedRoleId);
                 string[] ids = funcids.Split('_');
                 List<string> listIDFunction = new List<string>();
                 listIDFunction.AddRange(ids);
@@ -297,25 +294,25 @@ namespace MireTec.Areas.Admin.Controllers
                 {
                     // Skips an id that already has a link for this role, as a second guard against
                     // inserting the same pair twice.
-                    IEnumerable<RoleMenu> r = unitOfWork.RoleMenuRepository.GetRoleMenus().Where(m => m.MenuId == int.Parse(ids[i]) && m.RoleId == role);
+                    IEnumerable<RoleMenu> r = unitOfWork.RoleMenuRepository.GetRoleMenus().Where(m => m.MenuId == int.Parse(ids[i]) && m.RoleId == parsedRoleId);
                     if (r.Count() == 0)
                     {
                         RoleMenu rm = new RoleMenu();
-                        rm.RoleId = role;
+                        rm.RoleId = parsedRoleId;
                         rm.MenuId = int.Parse(ids[i]);
                         unitOfWork.RoleMenuRepository.InsertRoleMenu(rm);
                     }
                 }
-                Role rl = unitOfWork.RoleRepository.GetRoleByID(role);
-                rl.Description = description;
+                Role role = unitOfWork.RoleRepository.GetRoleByID(parsedRoleId);
+                role.Description = description;
                 unitOfWork.RoleRepository.Save();
                 obj = new Object[] { JsonMessageType.success, string.Empty };
                 return Json(obj);
             }
             catch (Exception)
             {
-                object[] obj1 = new Object[] { JsonMessageType.error, "Lỗi chỉnh sửa role" };
-                return Json(obj1);
+                object[] obj = new Object[] { JsonMessageType.error, "Lỗi chỉnh sửa role" };
+                return Json(obj);
             }
         }
         /// <summary>
@@ -337,7 +334,7 @@ namespace MireTec.Areas.Admin.Controllers
                     Menu tmp = currentMenu;
                     while (tmp.RequiredMenu != null)
                     {
-                        int requireMenuID = int.Parse(tmp.RequiredMenu.ToString());
+                        int requireMenuID = tmp.RequiredMenu.Value;
                         // The id is matched as text, so "07" in funcids does not count as menu 7.
                         if (!ids.Contains(tmp.RequiredMenu.ToString()))
                         {
@@ -349,10 +346,6 @@ namespace MireTec.Areas.Admin.Controllers
                             break;
                         }
                         tmp = unitOfWork.MenuRepository.GetMenuByID(requireMenuID);
-                        if (checkError)
-                        {
-                            break;
-                        }
                     }
                     if (checkError)
                     {

@@ -130,7 +130,6 @@ namespace MireTec.Areas.Admin.Controllers
 
                     if (!String.IsNullOrEmpty(file.FileName))
                     {
-                        string strFile = file.FileName;
                         string path = Server.MapPath("~/Images/sliderpartner/");
                         // The old image is deleted once the new one is saved.
                         string filename = Command.GetNameImage(file);

@@ -28,17 +28,12 @@ namespace MireTec.Areas.Admin.Controllers
                 ViewBag.RoleId = roleId;
                 foreach (var user in listUser.ToList())
                 {
-                    if (user.UserState == 1)
+                    if (user.UserState == (int)MireTec.Common.UserStateConstants.online)
                     {
                         var ts = DateTime.Now - user.LastOnlineAt.Value;
                         var minutes = ts.TotalMinutes;
                         if (minutes >= 30)
-                            user.UserState = 0;
-                        else user.UserState = user.UserState;
-                    }
-                    else
-                    {
-                        user.UserState = user.UserState;
+                            user.UserState = (int)MireTec.Common.UserStateConstants.offline;
                     }
                     unitOfWork.UserRepository.UpdateUser(user);
                     unitOfWork.UserRepository.Save();
@@ -100,7 +95,7 @@ namespace MireTec.Areas.Admin.Controllers
                 user.RoleId = int.Parse(form["Role"]);
                 user.IsActive = true;
                 user.LanguageAbbreviation = "vi-VN";
-                user.UserState = 0;
+                user.UserState = (int)MireTec.Common.UserStateConstants.offline;
                 user.DateCreate = DateTime.Now;
                 user.CreateBy = ((UserModel)Session["User"]).Id;
                 user.DateUpdate = DateTime.Now;

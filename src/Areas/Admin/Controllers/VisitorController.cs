@@ -36,12 +36,11 @@ namespace MireTec.Areas.Admin.Controllers
 
         public List<VisitorModel> Listvisitor()
         {
-            var listvisitor = unitOfWork.VisitorRepository.GetVisitors().Select(p => new VisitorModel()
+            return unitOfWork.VisitorRepository.GetVisitors().Select(p => new VisitorModel()
             {
                 Id = p.Id,
                 Time = p.Time ?? DateTime.Now
             }).ToList();
-            return listvisitor;
         }
         // time now
         public TimeNowModel getTimeNow()

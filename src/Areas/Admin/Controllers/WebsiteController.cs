@@ -164,7 +164,7 @@ namespace MireTec.Areas.Admin.Controllers
                             productImage.DateCreate = DateTime.Now;
                             productImage.DateUpdate = DateTime.Now;
                             unitOfWork.ProductImageRepository.InsertProductImage(productImage);
-                            unitOfWork.ProductTypeRepository.Save();
+                            unitOfWork.ProductImageRepository.Save();
                         }
                     }
                     catch (Exception ex)
@@ -390,15 +390,15 @@ namespace MireTec.Areas.Admin.Controllers
         #region Save Sort
         public JsonResult SaveSort(int id, int? sort)
         {
-            var project = unitOfWork.ProductRepository.GetProductByID(id);
-            project.Sort = null;
+            var product = unitOfWork.ProductRepository.GetProductByID(id);
+            product.Sort = null;
             if (sort.HasValue)
             {
-                project.Sort = sort;
+                product.Sort = sort;
             }
-            unitOfWork.ProductRepository.UpdateProduct(project);
+            unitOfWork.ProductRepository.UpdateProduct(product);
             unitOfWork.ProductRepository.Save();
-            return Json(project.Sort);
+            return Json(product.Sort);
         }
 
         #region Delete
@@ -535,10 +535,10 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 string url = string.Format("http://data.alexa.com/data?cli=10&dat=snbamz&url={0}", domain);
                 XDocument xmlDoc = XDocument.Load(url);
-                var value = xmlDoc.Descendants("POPULARITY").Select(node => node.Attribute("TEXT").Value).FirstOrDefault();
-                var authorityBacklinks = xmlDoc.Descendants("COUNTRY").Select(node => node.Attribute("RANK").Value).FirstOrDefault();
+                var popularity = xmlDoc.Descendants("POPULARITY").Select(node => node.Attribute("TEXT").Value).FirstOrDefault();
+                var countryRank = xmlDoc.Descendants("COUNTRY").Select(node => node.Attribute("RANK").Value).FirstOrDefault();
 
-                if (!int.TryParse(authorityBacklinks, out rank))
+                if (!int.TryParse(countryRank, out rank))
                     rank = -1;
             }
             catch (Exception ex)
